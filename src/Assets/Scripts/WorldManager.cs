@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+public class WorldManager : MonoBehaviour {
+
+	public static WorldManager instance;
+
+	public GameObject defaultObstacle_prefab;
+	public GameObject detailPrefab;
+
+	public WorldTerrainData currentData;
+
+
+	// Use this for initialization
+	void Awake () {
+		instance = this;
+		DontDestroyOnLoad (this.gameObject);
+	}
+
+	public GameObject CreateObstacle(int id, Block block)
+	{
+		TerrainObstacleData otd = GetObstacleByID (id);
+
+		return CreateObstacle (otd, block);
+	}
+
+	public GameObject CreateObstacle(TerrainObstacleData data, Block block)
+	{
+		var o = KeplerPool.instance.Spawn (data.poolType, block.WorldPosition, Quaternion.identity);
+		o.transform.eulerAngles = new Vector3(0, data.randomAngleValue, 0);
+
+		if (!data.isDefault) {
+			foreach (MeshRenderer m in o.GetComponentsInChildren<MeshRenderer> ()) {
+				m.sharedMaterial = WorldGenerator.instance.normalMaterial;
+			}
+		} else {
+			o.GetComponent<MeshRenderer> ().sharedMaterial = WorldGenerator.instance.normalMaterial;
+			o.GetComponent<MeshFilter> ().sharedMesh = data.randomMesh;
+		}
+
+		return o.gameObject;
+	}			
+
+	public TerrainObstacleData GetObstacleByID(int id)
+	{
+		return this.currentData.obstacles.Find ((TerrainObstacleData o) => { return o.obstacleID == id; });
+	}
+
+	public GameObject CreateRandomObstacle(Block b)
+	{
+		ObstaclePriority p = MathUtilities.GetObstaclePriority ();
+		List<TerrainObstacleData> valids = this.currentData.obstacles.FindAll ((TerrainObstacleData ob) => { return ob.priority == p; });
+
+		TerrainObstacleData otd = valids [Random.Range (0, valids.Count)];
+
+		return CreateObstacle (otd, b);
+	
+	}
+																																  
+}

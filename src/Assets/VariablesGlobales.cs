@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public static class VariablesGlobales
+{
+	public static string currentVersion;
+	public static int goldPerLevelMultiplier = 50;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class FurnitureBehaviour : MonoBehaviour {
+
+    public virtual void OnOpenFurniture()
+    {
+        
+    }
+
+}

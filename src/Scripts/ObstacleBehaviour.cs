@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class ObstacleBehaviour : MonoBehaviour {
+
+	public ObstacleType type;
+
+}
