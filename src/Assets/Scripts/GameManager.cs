@@ -76,6 +76,7 @@ public class GameManager : MonoBehaviour {
                     TutorialController.instance.OnStartTutorial();
                 }
             } else {
+                lastLevelType = currentLvlType;
                 lastResult = LevelResult.NONE;
                 if (PlayerProperties.instance.playerData.levelData.level == 0) {
                     PlayerProperties.instance.playerData.levelData.level += 1;

@@ -11,6 +11,7 @@ public class WeaponBehaviour : MonoBehaviour
 	{
 		target = t;
 		owner = o;
+		weapon = o.selectedWeapon;
 	}
 
 	public virtual void OnFinish()

@@ -40,7 +40,7 @@ public class WeaponInfoWindowController : MonoBehaviour
 	}
 
 	private bool currentWindowIsNew;
-	public void ShowWindow(WeaponData data, bool isNew)
+	public void ShowWindow(WeaponData data, bool isNew = false)
 	{
 		AudioManager.instance.PlaySound("window");
 

@@ -19,12 +19,12 @@ public class WorldManager : MonoBehaviour {
 
 	public GameObject CreateObstacle(int id, Block block)
 	{
-		TerrainObstacleData otd = GetObstacleByID (id);
+		BunkerObstacleData otd = GetObstacleByID (id);
 
 		return CreateObstacle (otd, block);
 	}
 
-	public GameObject CreateObstacle(TerrainObstacleData data, Block block)
+	public GameObject CreateObstacle(BunkerObstacleData data, Block block)
 	{
 		var o = KeplerPool.instance.Spawn (data.poolType, block.WorldPosition, Quaternion.identity);
 		o.transform.eulerAngles = new Vector3(0, data.randomAngleValue, 0);
@@ -41,17 +41,17 @@ public class WorldManager : MonoBehaviour {
 		return o.gameObject;
 	}			
 
-	public TerrainObstacleData GetObstacleByID(int id)
+	public BunkerObstacleData GetObstacleByID(int id)
 	{
-		return this.currentData.obstacles.Find ((TerrainObstacleData o) => { return o.obstacleID == id; });
+		return this.currentData.obstacles.Find ((BunkerObstacleData o) => { return o.obstacleID == id; });
 	}
 
 	public GameObject CreateRandomObstacle(Block b)
 	{
 		ObstaclePriority p = MathUtilities.GetObstaclePriority ();
-		List<TerrainObstacleData> valids = this.currentData.obstacles.FindAll ((TerrainObstacleData ob) => { return ob.priority == p; });
+		List<BunkerObstacleData> valids = this.currentData.obstacles.FindAll ((BunkerObstacleData ob) => { return ob.priority == p; });
 
-		TerrainObstacleData otd = valids [Random.Range (0, valids.Count)];
+		BunkerObstacleData otd = valids [Random.Range (0, valids.Count)];
 
 		return CreateObstacle (otd, b);
 	

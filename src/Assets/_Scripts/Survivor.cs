@@ -59,14 +59,14 @@ public class SurvivorBehaviour : CharacterBehaviour
         maxLife = 50;
         
         
-        if (WorldGenerator.instance.currentWorldType != World2D.WorldType.Normal)
+        if (WorldGenerator.instance.currentWorldType != WorldType.BASE)
         {
             survivorState = SurvivorState.WaitingForRescue;
 
-            if (GetComponent<RescueSurvivorBehaviour>())
+            if (GetComponent<RescueCharacterTutorialBehaviour>())
             {
                 b.SetType(BlockType.ACTION);
-                GetComponent<RescueSurvivorBehaviour>().Initialize(b);
+                GetComponent<RescueCharacterTutorialBehaviour>().Initialize(b);
                 ((Action_Block) b.bHelper).actionItem = GetComponent<ActionBehaviourBase>();
             }
         }

@@ -43,7 +43,7 @@ public class FinishLevelManager : MonoBehaviour {
 
     public Text duplicateAmountLabel;
 
-    public int goldAmountToWin;
+    public int goldAmountToWin { get { return VariablesGlobales.goldPerLevelMultiplier; } }
 
     public Text lifeAmountTxt, speedAmountTxt;
 

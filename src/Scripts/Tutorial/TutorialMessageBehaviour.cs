@@ -36,7 +36,7 @@ public class TutorialMessageBehaviour : MonoBehaviour
 	public void UpdateAnchor()
 	{
 		RectTransform rt = message_widget.GetComponent<RectTransform>();
-		if (currentAction.messageData.anchor == TutorialAnchor.BOTTOM)
+		if (currentAction.messageData.anchor == MessageAnchor.Bottom)
 		{
 			rt.anchorMin = new Vector2(0, 0);
 			rt.anchorMax = new Vector2(1, 0);
@@ -57,8 +57,8 @@ public class TutorialMessageBehaviour : MonoBehaviour
 
 		isEnabled = true;
 
-		Vector2 fromPos = currentAction.messageData.anchor == TutorialAnchor.BOTTOM ? new Vector2(0, -500) : new Vector2(0, 500);
-		Vector2 toPos = currentAction.messageData.anchor == TutorialAnchor.BOTTOM ? new Vector2(0, 220) : new Vector2(0, -220);
+		Vector2 fromPos = currentAction.messageData.anchor == MessageAnchor.Bottom ? new Vector2(0, -500) : new Vector2(0, 500);
+		Vector2 toPos = currentAction.messageData.anchor == MessageAnchor.Bottom ? new Vector2(0, 220) : new Vector2(0, -220);
 
 		if (currentAction.fadeData.fadeEnabled || fade_background.activeSelf)
 		{
@@ -77,7 +77,7 @@ public class TutorialMessageBehaviour : MonoBehaviour
 				message_widget.GetComponent<RectTransform>().anchoredPosition = fromPos;
 				yield return message_widget.GetComponent<RectTransform>().DOAnchorPos(toPos, 0.25f).WaitForCompletion();
 
-				GameObject icon = currentAction.messageData.anchor == TutorialAnchor.BOTTOM? bottomIcon : topIcon;
+				GameObject icon = currentAction.messageData.anchor == MessageAnchor.Bottom? bottomIcon : topIcon;
 
 				if (!icon.activeSelf)
 				{

@@ -22,7 +22,7 @@ public class WidgetUI
     public float duration = 0.25f;
 
 
-    public void Show(bool t)
+    public void Show(bool t = true)
     {
         enabled = t;
         ui.GetComponent<RectTransform>().DOAnchorPos(t == true ? endPos : startPos, duration);
@@ -316,6 +316,7 @@ public class UIController : MonoBehaviour
         currentDayTxt.text = PlayerProperties.instance.playerData.level.ToString() + "/40";
         //Activate level play button
         inferiorBar.SetActive(true);
+        FinishLevelManager.instance.UpdateState();
 
         GameManager.instance.currentLvlType = QuestType.NONE;
         MarketManager.instance.UpdatePriceLabels();

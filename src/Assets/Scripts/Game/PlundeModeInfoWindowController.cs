@@ -3,20 +3,6 @@ using UnityEngine.UI;
 
 using DG.Tweening;
 
-using DG.Tweening.Plugins;
-
-using DG.Tweening.Core;
-
-using DG.Tweening.Core.Enums;
-
-using DG.Tweening.Plugins.Core;
-
-using DG.Tweening.Plugins.Core.PathCore;
-
-using DG.Tweening.Plugins.Options;
-
-using DG.Tweening.Core.Easing;
-
 public class PlundeModeInfoWindowController : MonoBehaviour
 {
 	public static PlundeModeInfoWindowController instance;

@@ -39,7 +39,7 @@ public class CrossyController : CharacterBehaviour
         targetSelected = null;
         nextTarget = null;
 
-        if (GameManager.instance.worldType != WorldType.FOREST)
+        if (GameManager.instance.worldType != WorldType.BASE)
         {
             currentBlock = GridUtilities.GetBlockWithOperation(WorldGenerator.instance.startPointBlock, new Vector2(0, 1));
         }
@@ -66,7 +66,7 @@ public class CrossyController : CharacterBehaviour
         walkBehaviour.stepDuration = 1f / PlayerProperties.instance.moveSpeed;
         
         float delay = 0;
-        if (GameManager.instance.worldType == WorldType.FOREST)
+        if (GameManager.instance.worldType == WorldType.BASE)
         {
             if (GameManager.instance.lastResult == LevelResult.WIN)
             {
@@ -721,7 +721,7 @@ public class CrossyController : CharacterBehaviour
         
         if (nextClickedBlock != null)
         {
-            InputManager.instance.OnClickedBlock(nextClickedBlock);
+            InputManager.instance.OnClickBlock(nextClickedBlock);
 
             nextClickedBlock = null;
             return true;

@@ -1,6 +1,5 @@
 using DG.Tweening;
 using I2.Loc;
-using SickscoreGames.HUDNavigationSystem;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PoolData : MonoBehaviour
+{
+    public PoolItemType type;
+}

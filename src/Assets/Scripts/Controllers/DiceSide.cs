@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DiceSide : MonoBehaviour
+{
+    public int stepCount;
+}

@@ -1,0 +1,8 @@
+public enum HistoryItemType
+{
+    Description,
+    Tip,
+    NewWeapon,
+    NewZombie,
+    Empty
+}

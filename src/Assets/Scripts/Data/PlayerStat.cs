@@ -1,0 +1,4 @@
+public enum PlayerStat {
+	LIFE,
+	SPEED
+}

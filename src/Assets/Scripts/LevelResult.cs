@@ -1,0 +1,7 @@
+public enum LevelResult
+{
+    NONE,
+    WIN,
+    LOST,
+    OUT_OF_TIME
+}

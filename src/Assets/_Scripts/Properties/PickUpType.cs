@@ -1,0 +1,10 @@
+public enum PickUpType
+{
+    None,
+    Weapon,
+    Coins,
+    Gold = Coins,
+    Life,
+    ADN,
+    Survivor
+}

@@ -1,0 +1,8 @@
+public enum WorldType
+{
+    BASE,
+    FOREST,
+    TUTORIAL,
+    LAB,
+    EasyGame
+}

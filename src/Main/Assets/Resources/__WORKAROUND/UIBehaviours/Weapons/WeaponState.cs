@@ -1,0 +1,6 @@
+public enum WeaponState
+{
+    LOCKED,
+    LOCKED_BY_TIME,
+    UNLOCKED
+}

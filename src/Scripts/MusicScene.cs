@@ -1,0 +1,5 @@
+public enum MusicScene
+{
+	MENU,
+	GAME
+}

@@ -1,0 +1,12 @@
+public enum BannerState
+{
+    CLOSED,
+    OPENED
+}
+
+public enum ShowEffect
+{
+    NONE,
+    BASIC,
+    FULLSCREEN
+}

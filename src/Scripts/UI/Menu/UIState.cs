@@ -1,0 +1,7 @@
+public enum UIState
+{
+    MARKET,
+    HELIPORT,
+    GIFTS,
+    LABORATORY
+}
