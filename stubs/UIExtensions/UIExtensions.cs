@@ -11,12 +11,7 @@ namespace UnityEngine.UI.Extensions
         public bool useGraphicAlpha = true;
     }
 
-    public class UICircle : MaskableGraphic
-    {
-        public int FillPercent = 100;
-        public bool Fill = true;
-        public float Thickness = 5f;
-    }
+    public class UICircle : MaskableGraphic { }
 
     public class HorizontalScrollSnap : MonoBehaviour
     {

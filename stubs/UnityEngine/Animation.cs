@@ -8,8 +8,6 @@ using System.Reflection;
 namespace UnityEngine
 {
     public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
-    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-    public enum QueueMode { CompleteOthers = 0, PlayNow = 2 }
 
     public class AnimationEvent
     {
@@ -18,8 +16,6 @@ namespace UnityEngine
         public string stringParameter;
         public float floatParameter;
         public int intParameter;
-        public Object objectReferenceParameter;
-        public AnimationEvent() { }
     }
 
     public class AnimationClip : Object
@@ -39,13 +35,12 @@ namespace UnityEngine
     {
         public string name;
         public AnimationClip clip;
-        public float speed = 1f, weight;
+        public float speed = 1f;
         public bool enabled;
-        public WrapMode wrapMode;
         public float time;
         public float length => clip != null ? clip.length : 0f;
         public float normalizedTime { get { return length > 0 ? time / length : 0f; } set { time = value * length; } }
-        internal WrapMode Wrap => wrapMode != WrapMode.Default ? wrapMode : clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : WrapMode.Once;
+        internal WrapMode Wrap => clip != null && clip.wrapMode != WrapMode.Default ? clip.wrapMode : WrapMode.Once;
     }
 
     public class Animation : Behaviour
@@ -53,12 +48,8 @@ namespace UnityEngine
         readonly List<AnimationState> states = new List<AnimationState>();
         readonly List<AnimationState> queue = new List<AnimationState>();
         public AnimationClip clip;
-        public bool playAutomatically = true;
-        public WrapMode wrapMode;
 
         public AnimationState this[string name] => states.Find(s => s.name == name);
-        public int GetClipCount() => states.Count;
-        public AnimationClip GetClip(string name) => this[name]?.clip;
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -67,14 +58,12 @@ namespace UnityEngine
             s.clip = clip;
             if (this.clip == null) this.clip = clip;
         }
-        public void RemoveClip(string name) { states.RemoveAll(s => s.name == name); }
 
         public bool isPlaying => states.Exists(s => s.enabled);
         public bool IsPlaying(string name) => this[name] != null && this[name].enabled;
 
         public bool Play() => clip != null && Play(states.Find(s => s.clip == clip)?.name ?? "");
-        public bool Play(PlayMode mode) => Play();
-        public bool Play(string animation, PlayMode mode = PlayMode.StopSameLayer)
+        public bool Play(string animation)
         {
             AnimationState s = this[animation];
             if (s == null) return false;
@@ -83,29 +72,26 @@ namespace UnityEngine
             Start(s);
             return true;
         }
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength, PlayMode mode = PlayMode.StopSameLayer) => Play(animation, mode);
-        public AnimationState PlayQueued(string animation, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
+        public void CrossFade(string animation, float fadeLength) => Play(animation);
+        // plays once every playing clip has ended (QueueMode.CompleteOthers)
+        public AnimationState PlayQueued(string animation)
         {
             AnimationState s = this[animation];
             if (s == null) return null;
-            if (queue == QueueMode.PlayNow || !isPlaying) Play(animation, mode);
-            else this.queue.Add(s);
+            if (!isPlaying) Play(animation);
+            else queue.Add(s);
             return s;
         }
         public void Stop() { queue.Clear(); foreach (AnimationState s in states) Stop(s); }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) { Stop(s); queue.Remove(s); } }
-        public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
-        public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
 
         void Start(AnimationState s)
         {
-            if (!s.enabled) s.weight = 1;
             s.enabled = true;
             if (!playing.Contains(this)) playing.Add(this);
             EngineHost.Tick -= Step; EngineHost.Tick += Step;
         }
-        static void Stop(AnimationState s) { s.enabled = false; s.time = 0; s.weight = 0; }
+        static void Stop(AnimationState s) { s.enabled = false; s.time = 0; }
 
         // Every frame: advance the playing clips of active animations by scaled time; fire events whose time is passed.
         static readonly List<Animation> playing = new List<Animation>();
@@ -127,7 +113,7 @@ namespace UnityEngine
                     if (len <= 0) continue;
                     while (from < to && s.enabled && this != null)
                     {
-                        float end = Math.Min(to, (Mathf.Floor(from / len) + 1) * len);
+                        float end = Math.Min(to, ((float)Math.Floor(from / len) + 1) * len);
                         Fire(s, from, end); from = end;
                     }
                 }
@@ -147,7 +133,7 @@ namespace UnityEngine
         void Fire(AnimationState s, float from, float to)
         {
             if (s.clip == null || to <= from) return;
-            float len = s.length, off = len > 0 ? Mathf.Floor(from / len) * len : 0, lf = from - off, lt = to - off;
+            float len = s.length, off = len > 0 ? (float)Math.Floor(from / len) * len : 0, lf = from - off, lt = to - off;
             foreach (AnimationEvent e in s.clip.events)
                 if ((e.time > lf || (e.time == 0 && lf == 0)) && e.time <= lt) Send(e);
         }
@@ -164,7 +150,7 @@ namespace UnityEngine
                     ParameterInfo[] p = m.GetParameters();
                     object arg = p.Length == 0 ? null : p[0].ParameterType == typeof(string) ? e.stringParameter
                         : p[0].ParameterType == typeof(float) ? e.floatParameter : p[0].ParameterType == typeof(int) ? e.intParameter
-                        : p[0].ParameterType == typeof(AnimationEvent) ? e : (object)e.objectReferenceParameter;
+                        : (object)e;
                     if (p.Length > 1) continue;
                     m.Invoke(mb, p.Length == 0 ? null : new[] { arg });
                     break;

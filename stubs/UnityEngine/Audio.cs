@@ -7,8 +7,6 @@ namespace UnityEngine
     public class AudioClip : Object
     {
         public float length { get; set; }   // setter: stand-in only (the scene gives each clip its length)
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, length = frequency > 0 ? (float)lengthSamples / frequency : 0 };
     }
 
     public class AudioSource : Behaviour
@@ -30,7 +28,6 @@ namespace UnityEngine
             EngineHost.Tick -= Step; EngineHost.Tick += Step;
         }
         public void Stop() { playing = false; time = 0; }
-        public void Pause() { playing = false; }
         public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
         public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) { oneShotsPlayed++; lastOneShot = clip; } }
 

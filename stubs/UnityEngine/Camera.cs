@@ -13,15 +13,7 @@ namespace UnityEngine
         public bool orthographic;
         public float orthographicSize = 5f;
         public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f, farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        float? aspectSet;
-        public float aspect { get { return aspectSet ?? (float)pixelWidth / pixelHeight; } set { aspectSet = value; } }
-        public void ResetAspect() { aspectSet = null; }
-        public int pixelWidth => Screen.width;
-        public int pixelHeight => Screen.height;
+        public float aspect => (float)Screen.width / Screen.height;
 
         public static Camera main
         {
@@ -38,9 +30,9 @@ namespace UnityEngine
                 return first ?? cameras.Find(c => !c.gameObject.IsAsset);
             }
         }
-        public static Camera[] allCameras { get { cameras.RemoveAll(c => c == null); return cameras.FindAll(c => c.isActiveAndEnabled).ToArray(); } }
+        static Camera[] Active { get { cameras.RemoveAll(c => c == null); return cameras.FindAll(c => c.isActiveAndEnabled).ToArray(); } }
 
-        float HalfHeight(float depth) => orthographic ? orthographicSize : depth * Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+        float HalfHeight(float depth) => orthographic ? orthographicSize : depth * (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
 
         public Vector3 WorldToViewportPoint(Vector3 position)
         {
@@ -54,8 +46,8 @@ namespace UnityEngine
             Vector3 local = new Vector3((position.x - 0.5f) * 2 * hh * aspect, (position.y - 0.5f) * 2 * hh, position.z);
             return transform.position + transform.rotation * local;
         }
-        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * pixelWidth, p.y * pixelHeight, p.z);
-        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / pixelWidth, p.y / pixelHeight, p.z);
+        public Vector3 ViewportToScreenPoint(Vector3 p) => new Vector3(p.x * Screen.width, p.y * Screen.height, p.z);
+        public Vector3 ScreenToViewportPoint(Vector3 p) => new Vector3(p.x / Screen.width, p.y / Screen.height, p.z);
         public Vector3 WorldToScreenPoint(Vector3 position) => ViewportToScreenPoint(WorldToViewportPoint(position));
         public Vector3 ScreenToWorldPoint(Vector3 position) => ViewportToWorldPoint(ScreenToViewportPoint(position));
 
@@ -66,7 +58,7 @@ namespace UnityEngine
         public static void Render()
         {
             GL.NewFrame();
-            foreach (Camera c in allCameras)
+            foreach (Camera c in Active)
                 foreach (MonoBehaviour mb in c.GetComponents<MonoBehaviour>())
                 {
                     if (mb == null || !mb.isActiveAndEnabled) continue;

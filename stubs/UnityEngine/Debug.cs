@@ -10,7 +10,6 @@ namespace UnityEngine
         static void Write(string kind, object m) => (Out ?? Console.Out).WriteLine(kind + (m == null ? "Null" : m.ToString()));
         public static void Log(object message) => Write("", message);
         public static void Log(object message, Object context) => Write("", message);
-        public static void LogFormat(string format, params object[] args) => Write("", string.Format(format, args));
         public static void LogWarning(object message) => Write("Warning: ", message);
         public static void LogWarning(object message, Object context) => Write("Warning: ", message);
         public static void LogError(object message) => Write("Error: ", message);

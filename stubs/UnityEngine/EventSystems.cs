@@ -6,10 +6,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine.EventSystems
 {
-    public abstract class UIBehaviour : MonoBehaviour
-    {
-        public virtual bool IsActive() => isActiveAndEnabled;
-    }
+    public abstract class UIBehaviour : MonoBehaviour { }
 
     public class EventSystem : UIBehaviour
     {
@@ -19,17 +16,12 @@ namespace UnityEngine.EventSystems
     public class BaseEventData
     {
         public EventSystem eventSystem;
-        public bool used;
         public BaseEventData(EventSystem eventSystem) { this.eventSystem = eventSystem; }
-        public void Use() { used = true; }
     }
 
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-        public Vector2 position, pressPosition, delta;
-        public InputButton button;
-        public int pointerId, clickCount;
+        public Vector2 position, pressPosition;
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
     }
 
@@ -57,13 +49,8 @@ namespace UnityEngine.EventSystems
         {
             foreach (Entry e in triggers.ToArray()) if (e.eventID == id && e.callback != null) e.callback.Invoke(data);
         }
-        public virtual void OnPointerEnter(PointerEventData d) => Execute(EventTriggerType.PointerEnter, d);
-        public virtual void OnPointerExit(PointerEventData d) => Execute(EventTriggerType.PointerExit, d);
         public virtual void OnPointerDown(PointerEventData d) => Execute(EventTriggerType.PointerDown, d);
         public virtual void OnPointerUp(PointerEventData d) => Execute(EventTriggerType.PointerUp, d);
         public virtual void OnPointerClick(PointerEventData d) => Execute(EventTriggerType.PointerClick, d);
-        public virtual void OnBeginDrag(PointerEventData d) => Execute(EventTriggerType.BeginDrag, d);
-        public virtual void OnDrag(PointerEventData d) => Execute(EventTriggerType.Drag, d);
-        public virtual void OnEndDrag(PointerEventData d) => Execute(EventTriggerType.EndDrag, d);
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityEvent<T...>, UnityAction): runtime listeners only.
+// Stand-in for Unity's UnityEngine.Events (UnityEvent, UnityEvent<T>, UnityAction): runtime listeners only.
 using System;
 using System.Collections.Generic;
 
@@ -7,7 +7,6 @@ namespace UnityEngine.Events
     public delegate void UnityAction();
     public delegate void UnityAction<T0>(T0 arg0);
     public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
-    public delegate void UnityAction<T0, T1, T2>(T0 arg0, T1 arg1, T2 arg2);
 
     [Serializable]
     public abstract class UnityEventBase<TAction> where TAction : Delegate
@@ -16,7 +15,6 @@ namespace UnityEngine.Events
         public void AddListener(TAction call) { (listeners ??= new List<TAction>()).Add(call); }
         public void RemoveListener(TAction call) { listeners?.Remove(call); }
         public void RemoveAllListeners() { listeners?.Clear(); }
-        public int ListenerCount => listeners?.Count ?? 0;   // stand-in only
         protected TAction[] Calls => listeners == null ? new TAction[0] : listeners.ToArray();
     }
 
@@ -30,11 +28,5 @@ namespace UnityEngine.Events
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>
     {
         public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in Calls) a(arg0); }
-    }
-
-    [Serializable]
-    public class UnityEvent<T0, T1> : UnityEventBase<UnityAction<T0, T1>>
-    {
-        public void Invoke(T0 arg0, T1 arg1) { foreach (UnityAction<T0, T1> a in Calls) a(arg0, arg1); }
     }
 }

@@ -8,7 +8,7 @@ namespace UnityEngine
 
     public static class GL
     {
-        public const int LINES = 1, LINE_STRIP = 2, TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7;
+        public const int LINES = 1;
         // stand-in only: lines drawn since the last rendered frame began (Camera.Render), and running totals
         public static readonly List<DrawnLine> Lines = new List<DrawnLine>();
         public static int LinesTotal, BatchesTotal, MatrixDepth;
@@ -22,11 +22,9 @@ namespace UnityEngine
         public static void Begin(int m) { mode = m; verts.Clear(); }
         public static void Color(UnityEngine.Color c) { current = c; }
         public static void Vertex(Vector3 v) { verts.Add((v, current)); }
-        public static void Vertex3(float x, float y, float z) => Vertex(new Vector3(x, y, z));
         public static void End()
         {
             if (mode == LINES) for (int i = 0; i + 1 < verts.Count; i += 2) Add(verts[i], verts[i + 1]);
-            else if (mode == LINE_STRIP) for (int i = 0; i + 1 < verts.Count; i++) Add(verts[i], verts[i + 1]);
             verts.Clear(); mode = -1; BatchesTotal++;
         }
         static void Add((Vector3 v, UnityEngine.Color c) a, (Vector3 v, UnityEngine.Color c) b) { Lines.Add(new DrawnLine { from = a.v, to = b.v, color = a.c }); LinesTotal++; }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's UnityEngine.Rigidbody and ForceMode: no simulation; forces and torques are stored,
-// impulses and velocity changes go straight into velocity / angularVelocity.
+// Stand-in for Unity's UnityEngine.Rigidbody and ForceMode: no simulation; what is pushed is stored (an impulse goes
+// into velocity / angularVelocity, a continuous force into force / torque).
 namespace UnityEngine
 {
     public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
@@ -7,31 +7,18 @@ namespace UnityEngine
     public class Rigidbody : Component
     {
         public Vector3 velocity, angularVelocity;
-        public float mass = 1f;
-        public bool isKinematic, useGravity = true;
-        public Vector3 force, torque;   // stand-in only: continuous forces / torques added (Force, Acceleration) not yet simulated
+        public bool isKinematic;
+        public Vector3 force, torque;   // stand-in only: continuous forces / torques received
 
-        public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force)
+        public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode)
         {
-            switch (mode)
-            {
-                case ForceMode.Impulse: velocity += f / mass; break;
-                case ForceMode.VelocityChange: velocity += f; break;
-                case ForceMode.Acceleration: force += f * mass; break;
-                default: force += f; break;
-            }
-        }
-        public void AddForceAtPosition(Vector3 f, Vector3 position, ForceMode mode = ForceMode.Force)
-        {
-            AddForce(f, mode);
+            if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) velocity += f; else force += f;
             AddTorque(Vector3.Cross(position - transform.position, f), mode);
         }
-        public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force)
+        public void AddRelativeTorque(Vector3 t, ForceMode mode) => AddTorque(transform.rotation * t, mode);
+        void AddTorque(Vector3 t, ForceMode mode)
         {
-            if (mode == ForceMode.Impulse) angularVelocity += t / mass;
-            else if (mode == ForceMode.VelocityChange) angularVelocity += t;
-            else torque += mode == ForceMode.Acceleration ? t * mass : t;
+            if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) angularVelocity += t; else torque += t;
         }
-        public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) => AddTorque(transform.rotation * t, mode);
     }
 }

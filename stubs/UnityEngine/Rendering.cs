@@ -27,13 +27,11 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Color GetColor(string property) => colors.TryGetValue(property, out Color c) ? c : new Color(0, 0, 0, 0);
         public void SetColor(string property, Color value) { colors[property] = value; }
-        public bool HasProperty(string property) => colors.ContainsKey(property);
         public bool SetPass(int pass) => true;
     }
 
     public class Mesh : Object
     {
-        public Mesh() { }
         internal Mesh Copy() => new Mesh { name = name + " Instance" };
     }
 
@@ -49,23 +47,12 @@ namespace UnityEngine
             get { if (sharedMaterial != null && !ReferenceEquals(sharedMaterial, owned)) sharedMaterial = owned = new Material(sharedMaterial) { name = sharedMaterial.name + " (Instance)" }; return sharedMaterial; }
             set { sharedMaterial = value; }
         }
-        public Material[] sharedMaterials
-        {
-            get { return sharedMaterial == null ? new Material[0] : new[] { sharedMaterial }; }
-            set { sharedMaterial = value != null && value.Length > 0 ? value[0] : null; }
-        }
-        public Material[] materials
-        {
-            get { return sharedMaterial == null ? new Material[0] : new[] { material }; }
-            set { sharedMaterials = value; }
-        }
     }
 
     public class MeshRenderer : Renderer { }
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
@@ -85,7 +72,5 @@ namespace UnityEngine
     public class Light : Behaviour
     {
         public LightShadows shadows;
-        public float intensity = 1f;
-        public Color color = Color.white;
     }
 }

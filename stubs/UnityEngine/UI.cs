@@ -6,32 +6,19 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine
 {
-    public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
-
-    public class Canvas : Behaviour
-    {
-        public RenderMode renderMode;
-        public Camera worldCamera;
-        public int sortingOrder;
-        public bool overrideSorting;
-        public float planeDistance = 100f, scaleFactor = 1f;
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {
         float a = 1f;
         public float alpha { get { return a; } set { a = Mathf.Clamp01(value); } }
-        public bool interactable = true, blocksRaycasts = true, ignoreParentGroups;
     }
 
     public class CanvasRenderer : Component
     {
-        Color c = Color.white;
-        public void SetAlpha(float alpha) { c.a = alpha; }
-        public float GetAlpha() => c.a;
-        public void SetColor(Color color) { c = color; }
-        public Color GetColor() => c;
+        float a = 1f;
+        public void SetAlpha(float alpha) { a = alpha; }
+        public float GetAlpha() => a;
     }
 }
 
@@ -41,8 +28,6 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected Color m_Color = Color.white;
         public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-        public bool raycastTarget = true;
-        public RectTransform rectTransform => transform as RectTransform;
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>() ?? gameObject.AddComponent<CanvasRenderer>();
 
         public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -73,25 +58,16 @@ namespace UnityEngine.UI
     {
         [SerializeField] protected string m_Text = "";
         public virtual string text { get { return m_Text; } set { m_Text = value ?? ""; } }
-        public int fontSize = 14;
-        public TextAnchor alignment;
     }
 
     public class Image : MaskableGraphic
     {
-        public enum Type { Simple, Sliced, Tiled, Filled }
-        public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
         public Sprite sprite;
-        public Type type;
-        public FillMethod fillMethod = FillMethod.Radial360;
-        float fill = 1f;
-        public float fillAmount { get { return fill; } set { fill = Mathf.Clamp01(value); } }
     }
 
     public class Selectable : UIBehaviour
     {
         public bool interactable = true;
-        public Graphic targetGraphic;
     }
 
     public class Button : Selectable
@@ -102,39 +78,12 @@ namespace UnityEngine.UI
 
     public class Slider : Selectable
     {
-        [System.Serializable] public class SliderEvent : UnityEvent<float> { }
-        public SliderEvent onValueChanged = new SliderEvent();
-        public RectTransform fillRect, handleRect;
         public float minValue = 0f, maxValue = 1f;
-        public bool wholeNumbers;
         [SerializeField] protected float m_Value;
-        public float value
-        {
-            get { return wholeNumbers ? Mathf.Round(m_Value) : m_Value; }
-            set
-            {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                if (wholeNumbers) v = Mathf.Round(v);
-                if (v == m_Value) return;
-                m_Value = v; onValueChanged.Invoke(v);
-            }
-        }
-        public float normalizedValue
-        {
-            get { return Mathf.Approximately(minValue, maxValue) ? 0 : Mathf.InverseLerp(minValue, maxValue, value); }
-            set { this.value = Mathf.Lerp(minValue, maxValue, value); }
-        }
+        public float value { get { return m_Value; } set { m_Value = Mathf.Clamp(value, minValue, maxValue); } }
     }
 
-    public abstract class LayoutGroup : UIBehaviour
-    {
-        public TextAnchor childAlignment;
-    }
-    public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
-    {
-        public float spacing;
-        public bool childForceExpandWidth = true, childForceExpandHeight = true;
-    }
-    public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-    public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+    public abstract class LayoutGroup : UIBehaviour { }
+    public class HorizontalLayoutGroup : LayoutGroup { }
+    public class VerticalLayoutGroup : LayoutGroup { }
 }
