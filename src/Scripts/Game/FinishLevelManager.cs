@@ -615,6 +615,7 @@ public class FinishLevelManager : MonoBehaviour {
         }
 
         GameManager.instance.currentLvlType = QuestType.COLLECT_ADN;
+        GameManager.instance.worldType = WorldType.FOREST;
         UIController.instance.HideAllEnabledUI();
         SceneLoader.instance.LoadScene(1, 2f, 0.05f);
     }
