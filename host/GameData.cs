@@ -196,10 +196,12 @@ public static class GameData
         var mode = new GameLevelTypeData { type = quest, levels = new List<GameLevelData>() };
         for (int l = 0; l < count; l++)
         {
-            int day = quest == QuestType.COLLECT_ADN ? l : l + 2;
+            // other quests are looked up by their own level (0, 1...) and play like a day a little further on
+            int day = quest == QuestType.COLLECT_ADN ? l : l + 3;
             GameLevelData d = New<GameLevelData>(quest + "_" + l);
             d.level = day; d.levelType = type;
             d.CalculateData();
+            d.level = l;
             d.startPosition = StartPosition.TOP;
             d.heliportPosition = HeliportPosition.END;
             d.minHeliportWidth = 4; d.maxHeliportWidth = 5; d.minHeliportHeight = 4; d.maxHeliportHeight = 4;

@@ -129,6 +129,8 @@ public static class GameSession
             return sb.ToString();
         }
         if (o is Object uo) return uo.name + " (" + o.GetType().Name + ")";
+        if (o.GetType().Assembly == typeof(GameManager).Assembly && o.GetType().IsClass && o.GetType().GetMethod("ToString").DeclaringType == typeof(object))
+            return o.GetType().Name + " { " + string.Join(", ", o.GetType().GetFields().Select(f => f.Name + " = " + f.GetValue(o))) + " }";
         if (o is IEnumerable e && !(o is string)) return "[" + string.Join(", ", e.Cast<object>().Select(Describe)) + "]";
         return o.ToString();
     }
@@ -140,6 +142,10 @@ public static class GameSession
         GameManager gm = GameManager.instance;
         if (gm != null)
             sb.AppendFormat("time {0:0.00}s  scene {1}  world {2}  state {3}  quest {4}\n", Time.time, SceneManager.GetActiveScene().name, gm.worldType, gm.state, gm.currentLvlType);
+        TutorialController tc = TutorialController.instance;
+        if (tc != null && tc.tutorialPlayerData != null)
+            sb.AppendFormat("tutorial {0}  step {1}  checkpoint {2}{3}\n", tc.tutorial_enabled ? "on" : "off", tc.tutorialPlayerData.step, tc.tutorialPlayerData.checkpoint,
+                tc.currentStep != null && tc.currentStep.group != null ? "  running step " + tc.currentStep.stepID + " action " + tc.currentStep.group._currentAction : "");
         sb.Append("texts:");
         var texts = new List<string>();
         foreach (Component c in Live())

@@ -28,8 +28,7 @@ namespace UnityEngine
             EngineHost.Tick -= Step; EngineHost.Tick += Step;
         }
         public void Stop() { playing = false; time = 0; }
-        public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
-        public void PlayOneShot(AudioClip clip, float volumeScale) { if (clip != null) { oneShotsPlayed++; lastOneShot = clip; } }
+        public void PlayOneShot(AudioClip clip) { if (clip != null) { oneShotsPlayed++; lastOneShot = clip; } }
 
         static readonly List<AudioSource> sources = new List<AudioSource>();
         static void Step()

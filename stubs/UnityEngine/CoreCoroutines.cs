@@ -106,7 +106,7 @@ namespace UnityEngine
             foreach (Coroutine c in running.ToArray()) if (!c.done && c.atEndOfFrame) Run(c);
         }
 
-        // stops the owner's routines: all (both null), those m_Started by that method name, or that one routine
+        // stops the owner's routines: all (both null), those started by that method name, or that one routine
         internal static void Stop(MonoBehaviour owner, string methodName, IEnumerator routine = null, Coroutine handle = null)
         {
             foreach (Coroutine c in running.ToArray())

@@ -1,5 +1,5 @@
 // Stand-in for Unity's engine core: Object.Instantiate. A GameObject hierarchy is rebuilt with freshly constructed
-// m_Components whose serialized fields are copied; references into the copied hierarchy are redirected to the copies
+// components whose serialized fields are copied; references into the copied hierarchy are redirected to the copies
 // (also inside arrays, lists and [Serializable] objects, which are deep-copied), references to anything else stay shared.
 using System;
 using System.Collections;

@@ -13,7 +13,7 @@ namespace UnityEngine
         public Coroutine StartCoroutine(string methodName, object value = null)
         {
             MethodInfo m = EngineHost.FindMethod(GetType(), methodName, 1);
-            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be m_Started: no such method on " + GetType().Name); return null; }
+            if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started: no such method on " + GetType().Name); return null; }
             ParameterInfo[] p = m.GetParameters();
             object arg = p.Length == 0 ? null : value == null ? (p[0].HasDefaultValue ? p[0].DefaultValue : null)
                 : p[0].ParameterType.IsInstanceOfType(value) || !(value is IConvertible) ? value : Convert.ChangeType(value, p[0].ParameterType);
@@ -25,7 +25,7 @@ namespace UnityEngine
             if (routine == null) return null;
             if (!gameObject.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be m_Started because the game object '" + name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
             return Coroutines.Start(this, routine, methodName);

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine core: UnityEngine.Object (null semantics of m_Destroyed objects, Instantiate, Destroy,
+// Stand-in for Unity's engine core: UnityEngine.Object (null semantics of destroyed objects, Instantiate, Destroy,
 // DontDestroyOnLoad) and ScriptableObject.
 using System;
 using System.Collections.Generic;

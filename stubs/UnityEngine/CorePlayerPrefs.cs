@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine core: UnityEngine.PlayerPrefs, m_Kept as JSON in the file EngineHost.PrefsPath
+// Stand-in for Unity's engine core: UnityEngine.PlayerPrefs, kept as JSON in the file EngineHost.PrefsPath
 // (default ~/.zombiegame/prefs.json); every change is written through.
 using System;
 using System.Collections.Generic;

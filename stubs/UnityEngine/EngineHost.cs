@@ -84,7 +84,7 @@ namespace UnityEngine
             LoadPending();
         }
 
-        // ---- scenes: destroy what is not m_Kept, build the registered scene, wake what it built, raise sceneLoaded
+        // ---- scenes: destroy what is not kept, build the registered scene, wake what it built, raise sceneLoaded
         internal static void RequestLoad(int index, LoadSceneMode mode)
         {
             if (!scenes.ContainsKey(index)) { Debug.LogError("Scene " + index + " couldn't be loaded: it is not registered"); return; }
@@ -241,7 +241,7 @@ namespace UnityEngine
             go.m_Destroyed = true;
         }
 
-        // OnDestroy (for m_Components that were awake) runs once, while the component is still alive
+        // OnDestroy (for components that were awake) runs once, while the component is still alive
         static void Gone(Component c)
         {
             if (c.m_Destroyed) return;
