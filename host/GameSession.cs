@@ -98,7 +98,9 @@ public static class GameSession
         for (int i = 0; i < ps.Length; i++) values[i] = i < args.Length ? Convert(args[i], ps[i].ParameterType) : ps[i].DefaultValue;
         object result = m.Invoke(obj, values);
         if (result is IEnumerator routine && obj is MonoBehaviour mb) { mb.StartCoroutine(routine); return ""; }
-        return m.ReturnType == typeof(void) ? "" : "= " + Describe(result);
+        // a data asset shows its fields after a void (editor menu) command, as the inspector would
+        if (m.ReturnType == typeof(void)) return obj is ScriptableObject ? "asset " + Fields(obj, 0) : "";
+        return "= " + Describe(result);
     }
 
     static bool IsA(Type t, string name)
@@ -115,7 +117,12 @@ public static class GameSession
         return System.Convert.ChangeType(s, t, System.Globalization.CultureInfo.InvariantCulture);
     }
 
-    static string Describe(object o)
+    static string Fields(object o, int depth) =>
+        o.GetType().Name + " { " + string.Join(", ", o.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public).Select(f => f.Name + " = " + Describe(f.GetValue(o), depth + 1))) + " }";
+
+    static string Describe(object o) => Describe(o, 0);
+
+    static string Describe(object o, int depth)
     {
         if (o == null) return "null";
         if (o is int[,] g)
@@ -129,9 +136,9 @@ public static class GameSession
             return sb.ToString();
         }
         if (o is Object uo) return uo.name + " (" + o.GetType().Name + ")";
-        if (o.GetType().Assembly == typeof(GameManager).Assembly && o.GetType().IsClass && o.GetType().GetMethod("ToString").DeclaringType == typeof(object))
-            return o.GetType().Name + " { " + string.Join(", ", o.GetType().GetFields().Select(f => f.Name + " = " + f.GetValue(o))) + " }";
-        if (o is IEnumerable e && !(o is string)) return "[" + string.Join(", ", e.Cast<object>().Select(Describe)) + "]";
+        if (depth < 5 && o.GetType().Assembly == typeof(GameManager).Assembly && o.GetType().IsClass && o.GetType().GetMethod("ToString").DeclaringType == typeof(object))
+            return Fields(o, depth);
+        if (o is IEnumerable e && !(o is string)) return "[" + string.Join(", ", e.Cast<object>().Select(x => Describe(x, depth + 1))) + "]";
         return o.ToString();
     }
 
@@ -179,6 +186,11 @@ public static class GameSession
         }
         sb.Append("\nlegend: P player  Z zombie  S survivor  # wall  X bunker wall  D/d door closed/open  _ bunker floor" +
                   "  o furniture  $ gold container  T trap door  B box  W weapon  A DNA  G gold  : path  . ground");
+        // ground, paths and action blocks the reachability check (WorldGenerator.CheckReachability) coloured unreachable
+        Material unreachable = WorldGenerator.instance.unreachableMaterial;
+        var cut = grid.Cast<Block>().Where(b => b != null && unreachable != null && b.mRenderer != null && b.mRenderer.sharedMaterial == unreachable
+            && (b.type == BlockType.TERRAIN || b.type == BlockType.BEST_PATH || b.type == BlockType.ACTION)).Select(b => b.rowIndex + "," + b.columnIndex).ToList();
+        if (cut.Count > 0) sb.Append("\nunreachable: " + string.Join(" ", cut));
         return sb.ToString();
     }
 
