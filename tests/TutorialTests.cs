@@ -1,0 +1,104 @@
+using System;
+using UnityEngine;
+using Xunit;
+
+public class TutorialTests : GameTest
+{
+    static TutorialController Tc => TutorialController.instance;
+    static int Action => Tc.currentStep.group._currentAction;
+    static Block Player => CrossyController.instance.currentBlock;
+
+    // Runs the frame loop (as `wait` does) until the condition holds or the time is spent.
+    bool Until(Func<bool> done, float seconds)
+    {
+        for (float t = 0; t < seconds && !done(); t += 0.5f) Run("wait 0.5");
+        return done();
+    }
+
+    void Tap(Block b) => Assert.Equal("", Run("tap " + b.rowIndex + " " + b.columnIndex));
+    void Tap(int x, int z) => Tap(WorldGenerator.instance.grid[x, z]);
+    void AtAction(int action, float seconds) => Assert.True(Until(() => Tc.currentStep != null && Action == action, seconds), "action " + action + ", running " + (Tc.currentStep != null ? Action : -1));
+
+    [Fact]
+    public void PlayingTheTutorialLevelThroughSavesStepOneAndTheNextBootGoesToTheBase()
+    {
+        Boot();
+        Block[,] grid = WorldGenerator.instance.grid;
+        Assert.Equal(BlockType.WALL, grid[1, 21].type);
+        Assert.NotEqual(BlockType.WALL, grid[5, 21].type);
+        Assert.IsType<SurprisePickUpBehaviour>(((Action_Block)grid[1, 16].bHelper).actionItem);
+        Assert.Equal(10, ZombiesManager.instance.zombies_in_scene.Count);
+        Assert.Equal(grid[6, 16], ZombiesManager.instance.zombies_for_quest[0].currentBlock);
+
+        AtAction(1, 8);                                                // the helicopter brought the player: welcome
+        Assert.Equal(I2.Loc.LocalizationManager.GetTranslation("tuto_bienvenida"), Tc.messageBehaviour.messageDescription.text);
+        Run("call TutorialController OnClickContinue");
+        AtAction(2, 3);                                                // walk north
+        Tap(3, 11);
+        AtAction(3, 8);                                                // open the house's door
+        Tap(3, 14);
+        AtAction(4, 8);                                                // the box, highlighted; nothing else answers a tap
+        Assert.True(Until(() => Tc.boxItem.activeSelf && Tc.hand.activeSelf, 2));
+        Block before = Player;
+        Tap(3, 12);
+        Run("wait 1");
+        Assert.Equal(before, Player);
+        Tap(1, 16);
+        AtAction(5, 8);                                                // its weapon
+        Assert.True(Until(() => Tc.weaponItem.activeSelf, 5));
+        Tap(1, 16);
+        AtAction(6, 8);
+        Assert.Equal(5, CrossyController.instance.selectedWeapon.weaponID);
+        Run("call TutorialController OnClickContinue");
+        AtAction(7, 3);                                                // kill the quest zombie from out of its sight
+        Assert.Equal(1, Tc.tutorialPlayerData.checkpoint);
+        Tap(3, 13);
+        Assert.True(Until(() => Player == grid[3, 13], 6));
+        Tap(5, 13);
+        AtAction(8, 10);                                               // its DNA, highlighted
+        Assert.True(Until(() => Tc.adnItem.activeSelf, 2));
+        Tap(Tc.tutorialADNBlock);
+        AtAction(10, 8);                                               // the mission widget
+        Assert.Equal(1, GameManager.instance.adnAmount);
+        Assert.NotNull(Tc.highlightedUIItem);
+        Run("call TutorialController OnClickContinue");
+        AtAction(11, 3);
+        Tap(5, 21);                                                    // through the gap of the wall
+        AtAction(13, 12);                                              // after the camera showed the trap door
+        Tap(WorldGenerator.instance.trapDoorBlock);
+        Assert.True(Until(() => Tc.currentStep == null, 20));
+        Assert.Equal(GameManager.GameState.Completed, GameManager.instance.state);
+        Assert.Contains("\"step\":\"1\"", PlayerPrefs.GetString("tutorial"));
+
+        Boot();
+        Assert.Equal(WorldType.BASE, GameManager.instance.worldType);
+        Assert.True(Until(() => Tc.currentStep != null && Tc.currentStep.stepID == 1, 3));
+    }
+
+    [Fact]
+    public void SeenByTheQuestZombieTheTutorialIsLostAndRestartsFromItsCheckpoint()
+    {
+        Boot();
+        AtAction(1, 8);
+        Run("call TutorialController OnClickContinue");
+        AtAction(2, 3);
+        Tap(3, 11);
+        AtAction(3, 8);
+        Tap(3, 14);
+        AtAction(4, 8);
+        Tap(1, 16);
+        AtAction(5, 8);
+        Tap(1, 16);
+        AtAction(6, 8);
+        Run("call TutorialController OnClickContinue");
+        AtAction(7, 3);
+        Tap(6, 14);                                                    // beside the zombie: it sees the player
+        Assert.True(Until(() => GameManager.instance.state == GameManager.GameState.Lost, 8));
+        Assert.True(Until(() => GameManager.instance.state == GameManager.GameState.Playing, 12));
+        Assert.Equal(WorldType.TUTORIAL, GameManager.instance.worldType);
+        Assert.Equal(1, Tc.tutorialPlayerData.checkpoint);
+        Assert.Equal(0, Tc.tutorialPlayerData.step);
+        AtAction(2, 3);                                                // the welcome before the checkpoint is skipped
+        Assert.Equal(BlockType.BUNKER_DOOR, WorldGenerator.instance.grid[3, 14].type);
+    }
+}
