@@ -10,7 +10,7 @@ public static class BootScene
     {
         var gm = Kit.Add<GameManager>("GameManager");
         gm.forceResetTime = 0.25f;
-        gm.blacksmithTimes = new[] { 0, 30, 60, 90, 120, 150 };
+        gm.blacksmithTimes = new[] { 0, 60, 120, 180, 240, 300 };
         gm.scientistTimes = new[] { 0, 60, 120, 180, 240, 300 };
 
         Kit.Add<LevelManager>("LevelManager").levelModes = GameData.LevelModes;
@@ -30,6 +30,7 @@ public static class BootScene
 
         var music = Kit.Add<MusicManager>("MusicManager");
         music.source = music.Get<AudioSource>();
+        music.source.loop = true;                               // the music source loops, as its scene sets it
         music.button = Clip("button", 0.2f);
         music.musics = new List<MusicType> { new MusicType { type = MusicScene.MENU, clip = Clip("menu_music", 90) },
                                              new MusicType { type = MusicScene.GAME, clip = Clip("game_music", 120) } };

@@ -205,6 +205,9 @@ public static class GameScene
         banners.bannersParent = Kit.Add<VerticalLayoutGroup>("bannersPool", banners);
         banners.banners = new List<BannerBase> { Banner<BuyTime_Banner>(banners), Banner<QuestInfo_Banner>(banners), Banner<BuyBullets_Banner>(banners),
             Banner<BuyLifes_Banner>(banners), Banner<DecideLevel_Banner>(banners) };
+        BannerBase buyTime = banners.banners[0];
+        buyTime.title = Kit.Add<Text>("title", buyTime);
+        buyTime.title.text = "Out of time! Watch a video for +30 s?";
         var inGame = Kit.Add<InGameBannersController>("InGameBanners", canvas);
         inGame.panel = Hidden("panel", inGame);
         inGame.bannersParent = Kit.Add<VerticalLayoutGroup>("banners", inGame.panel);

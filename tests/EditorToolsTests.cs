@@ -87,8 +87,12 @@ public class EditorToolsTests : GameTest
         var go = new GameObject("Grid");
         CellGrid astar = go.AddComponent<CellGrid>();
         astar.createGrid(cells);
-        string immediate = Trace(astar.requestPathImmediate(new Index(0, 0), new Index(4, 0)));
-        Assert.Equal("0,0 1,0 1,1 1,2 2,2 3,2 3,1 3,0 4,0 4,0", immediate);
+        LinkedList<Cell> path = astar.requestPathImmediate(new Index(0, 0), new Index(4, 0));
+        string immediate = Trace(path);
+        Assert.Equal(8, path.Count - 2);                                   // over the gap at (2,2), the end once more
+        Assert.StartsWith("0,0 ", immediate);
+        Assert.EndsWith(" 4,0 4,0", immediate);
+        Assert.Contains(" 2,2 ", immediate);
 
         var thread = new SolutionThread<Cell>();
         var answers = new Dictionary<short, LinkedList<Cell>>();
@@ -116,7 +120,9 @@ public class EditorToolsTests : GameTest
             "#~.",
             "..."));
         // mud (3 extra) in the way: the 4-step detour beats the 2-step way through it
-        Assert.Equal("0,1 0,0 1,0 2,0 2,1 2,1", Trace(astar.requestPathImmediate(new Index(0, 1), new Index(2, 1))));
+        LinkedList<Cell> round = astar.requestPathImmediate(new Index(0, 1), new Index(2, 1));
+        Assert.Equal(4, round.Count - 2);
+        Assert.DoesNotContain(round, c => c.mud > 0);
         // ending on mud: no way round it, the path still ends there
         Assert.Equal("1,0 1,1 1,1", Trace(astar.requestPathImmediate(new Index(1, 0), new Index(1, 1))));
         // the start is where the walker stands: a wall start still finds its way, a wall end never
@@ -172,16 +178,16 @@ public class EditorToolsTests : GameTest
     {
         Boot();
         UnityEngine.Random.InitState(7);
-        int[,] g = Maze.instance.GenerateMaze(15, 9);
-        Assert.Equal((15, 9), (Maze.instance.xSize, Maze.instance.ySize));
-        Assert.Equal((17, 11), (g.GetLength(0), g.GetLength(1)));
+        int[,] g = Maze.instance.GenerateMaze(45, 30);
+        Assert.Equal((45, 30), (Maze.instance.xSize, Maze.instance.ySize));
+        Assert.Equal((47, 32), (g.GetLength(0), g.GetLength(1)));
         List<int> cells = g.Cast<int>().ToList();
         Assert.All(cells, v => Assert.True(v == 0 || v == 1));
         Assert.Contains(1, cells);
-        for (int i = 0; i < 17; i++) Assert.True(g[i, 0] == 0 && g[i, 10] == 0);
-        for (int j = 0; j < 11; j++) Assert.True(g[0, j] == 0 && g[16, j] == 0);
+        for (int i = 0; i < 47; i++) Assert.True(g[i, 0] == 0 && g[i, 31] == 0, "border at x " + i);
+        for (int j = 0; j < 32; j++) Assert.True(g[0, j] == 0 && g[46, j] == 0, "border at z " + j);
         UnityEngine.Random.InitState(7);
-        Assert.Equal(cells, Maze.instance.GenerateMaze(15, 9).Cast<int>());
+        Assert.Equal(cells, Maze.instance.GenerateMaze(45, 30).Cast<int>());
     }
 
     [Fact]

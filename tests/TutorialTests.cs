@@ -17,6 +17,11 @@ public class TutorialTests : GameTest
 
     void Tap(Block b) => Assert.Equal("", Run("tap " + b.rowIndex + " " + b.columnIndex));
     void Tap(int x, int z) => Tap(WorldGenerator.instance.grid[x, z]);
+    void Continue()                                                     // a tap on the message, once it is written
+    {
+        Assert.True(Until(() => Tc.messageBehaviour.isReady, 5));
+        Run("call TutorialController OnClickContinue");
+    }
     void AtAction(int action, float seconds) => Assert.True(Until(() => Tc.currentStep != null && Action == action, seconds), "action " + action + ", running " + (Tc.currentStep != null ? Action : -1));
 
     [Fact]
@@ -31,8 +36,8 @@ public class TutorialTests : GameTest
         Assert.Equal(grid[6, 16], ZombiesManager.instance.zombies_for_quest[0].currentBlock);
 
         AtAction(1, 8);                                                // the helicopter brought the player: welcome
+        Continue();
         Assert.Equal(I2.Loc.LocalizationManager.GetTranslation("tuto_bienvenida"), Tc.messageBehaviour.messageDescription.text);
-        Run("call TutorialController OnClickContinue");
         AtAction(2, 3);                                                // walk north
         Tap(3, 11);
         AtAction(3, 8);                                                // open the house's door
@@ -48,8 +53,8 @@ public class TutorialTests : GameTest
         Assert.True(Until(() => Tc.weaponItem.activeSelf, 5));
         Tap(1, 16);
         AtAction(6, 8);
-        Assert.Equal(5, CrossyController.instance.selectedWeapon.weaponID);
-        Run("call TutorialController OnClickContinue");
+        Assert.True(Until(() => CrossyController.instance.selectedWeapon.weaponID == 5, 5));
+        Continue();
         AtAction(7, 3);                                                // kill the quest zombie from out of its sight
         Assert.Equal(1, Tc.tutorialPlayerData.checkpoint);
         Tap(3, 13);
@@ -61,7 +66,7 @@ public class TutorialTests : GameTest
         AtAction(10, 8);                                               // the mission widget
         Assert.Equal(1, GameManager.instance.adnAmount);
         Assert.NotNull(Tc.highlightedUIItem);
-        Run("call TutorialController OnClickContinue");
+        Continue();
         AtAction(11, 3);
         Tap(5, 21);                                                    // through the gap of the wall
         AtAction(13, 12);                                              // after the camera showed the trap door
@@ -80,7 +85,7 @@ public class TutorialTests : GameTest
     {
         Boot();
         AtAction(1, 8);
-        Run("call TutorialController OnClickContinue");
+        Continue();
         AtAction(2, 3);
         Tap(3, 11);
         AtAction(3, 8);
@@ -88,9 +93,10 @@ public class TutorialTests : GameTest
         AtAction(4, 8);
         Tap(1, 16);
         AtAction(5, 8);
+        Assert.True(Until(() => Tc.weaponItem.activeSelf, 5));
         Tap(1, 16);
         AtAction(6, 8);
-        Run("call TutorialController OnClickContinue");
+        Continue();
         AtAction(7, 3);
         Tap(6, 14);                                                    // beside the zombie: it sees the player
         Assert.True(Until(() => GameManager.instance.state == GameManager.GameState.Lost, 8));

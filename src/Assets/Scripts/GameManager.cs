@@ -164,6 +164,7 @@ public class GameManager : MonoBehaviour {
     }
 
     public void InitializeWorld() {
+        state = GameState.Starting;
         if (worldType == WorldType.TUTORIAL) {
             CameraBehaviour.instance.SetTutorialStartCamera();
             UIController.instance.StartInGameUITutorial();
@@ -182,8 +183,6 @@ public class GameManager : MonoBehaviour {
             MenuManager.instance.EnableNeededGraphics();
             StartLevelManager.instance.StartCoroutine("StartMenu");
         }
-
-        state = GameState.Starting;
     }
 
 

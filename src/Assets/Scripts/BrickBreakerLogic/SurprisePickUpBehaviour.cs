@@ -86,13 +86,16 @@ public class SurprisePickUpBehaviour : ActionBehaviourBase {
 		} else if (pickUpType == PickUpType.Life)
 		{
 			UIController.instance.OnTakeLife(pickupPos, amountValue);
+		} else if (pickUpType == PickUpType.Coins)
+		{
+			PlayerProperties.instance.OnAddCurrency(amountValue);
 		}
 		OnRemoveItem();
 	}
 
 	public override void OnRemoveItem()
 	{
-		if(pickUpType == PickUpType.Coins)
+		if(pickUpType != PickUpType.Weapon)
 		{
 			base.OnRemoveItem();
 		}

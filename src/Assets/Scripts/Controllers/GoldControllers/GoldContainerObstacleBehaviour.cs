@@ -22,6 +22,7 @@ public class GoldContainerObstacleBehaviour : ActionBehaviourBase
             furniture.OnOpenFurniture();
         OnRemoveItem();
         container.StartCoroutine("CreateGold");
+        Destroy(this);
     }
 
     public override void Initialize(List<Block> bs)
