@@ -53,6 +53,9 @@ public static class GameData
         };
         Weapons[9].iap = true;
         Weapons[9].bundleName = "com.zombiegame.chainsaw";
+        // the store's catalogue: the price StoreService.LocalizedPrice gives for each product
+        foreach (var (id, price) in new[] { (Weapons[9].bundleName, "4,99 $"), ("com.zombiegame.gold1", "0,99 $"), ("com.zombiegame.gold2", "2,99 $"), ("com.zombiegame.gold3", "7,99 $") })
+            Billing.StoreService.prices[id] = price;
         Weapons[0].rechargeTime = 0;
 
         // type, day it appears, life, force, attack rate, reach, speed, sight, translation key
@@ -176,6 +179,7 @@ public static class GameData
     {
         WeaponData w = New<WeaponData>("Weapon" + id);
         w.weaponID = id; w.keyName = "arma_" + id; w.keyDesc = "arma_" + id + "_desc";
+        w.icon = new Sprite { name = "weapon" + id };
         w.weaponMesh = Mesh("weapon" + id); w.weaponType = type; w.force = force; w.armor = armor; w.attackRate = rate;
         w.attackDistance = distance; w.useAmount = uses; w.requireLevel = day; w.weaponLevel = boxLevel; w.availableInShop = shop;
         w.rechargeTime = 120 + 60 * boxLevel; w.sound = type == WeaponType.Distance ? "gun" : "slash";
@@ -187,6 +191,7 @@ public static class GameData
         ZombieData z = New<ZombieData>("Zombie" + type);
         z.type = type; z.level = day; z.life = life; z.attackForce = force; z.attackSpeed = rate; z.attackDistance = reach;
         z.moveSpeed = speed; z.seeDistance = sight; z.keyName = "zombie_" + key; z.descriptionKey = "zombie_" + key + "_desc";
+        z.icon = new Sprite { name = "zombie" + key };
         z.mesh = Mesh("zombie" + key); z.zombie_addons = Meshes("zombieAddon" + key + "_", 2);
         return z;
     }

@@ -110,6 +110,15 @@ public static class Prefabs
         SurvivorQuestItem = UI("SurvivorQuestItem", typeof(SurvivorQuestUIItem));
         MarketItem = UI("WeaponItem", typeof(WeaponUIItem));
         LabItem = UI("ZombieItem", typeof(ZombieUIItem));
+        // the items' texts sit inside the panels and buttons that the items switch on and off (hidden until then)
+        var wi = MarketItem.GetComponent<WeaponUIItem>();
+        wi.requireLevelTxt = Kit.Add<Text>("requireLevelTxt", wi.not_available_info = Kit.Go("notAvailableInfo", wi));
+        wi.leftTimeTxt = Kit.Add<Text>("leftTimeTxt", wi.available_in_time_info = Kit.Go("availableInTimeInfo", wi));
+        wi.repairPriceLabel = Kit.Add<Text>("repairPriceLabel", wi.repairButton = Kit.Go("repairButton", wi));
+        wi.iapPriceLabel = Kit.Add<Text>("iapPriceLabel", wi.iapButton = Kit.Go("iapButton", wi));
+        var zi = LabItem.GetComponent<ZombieUIItem>();
+        zi.requireLevelTxt = Kit.Add<Text>("requireLevelTxt", zi.not_available_info = Kit.Go("notAvailableInfo", zi));
+        foreach (GameObject g in new[] { wi.not_available_info, wi.available_in_time_info, wi.repairButton, wi.iapButton, zi.not_available_info }) g.SetActive(false);
 
         foreach (GameObject p in new[] { Block, Box, WeaponPickup, UseAmountUI, Survivor, Heart, AttackEffect, StartWeaponItem, ZombieQuestItem,
             GoldItem, SurvivorQuestItem, MarketItem, LabItem, LifeUI, GoldUI, AdnUI, SurvivorUI, WeaponUI }.Concat(Pool.Values).Distinct())

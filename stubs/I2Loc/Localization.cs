@@ -1,5 +1,6 @@
 // Stand-in for I2 Localization (namespace I2.Loc): terms translated from the game's own table, an embedded resource
 // ending in I2Languages.tsv (header "Key<TAB>English<TAB>Spanish", one term a line, "\n" for a line break).
+// The chosen language is kept in PlayerPrefs ("I2 Language") and chosen again when the game starts, as I2 does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -22,7 +23,9 @@ namespace I2.Loc
             set
             {
                 Load();
-                if (Array.IndexOf(languages, value) < 0 || value == current) return;
+                if (Array.IndexOf(languages, value) < 0) return;
+                PlayerPrefs.SetString("I2 Language", value);
+                if (value == current) return;
                 current = value;
                 foreach (var l in live.ToArray()) if (l != null) l.OnLocalize();
             }
@@ -36,7 +39,19 @@ namespace I2.Loc
             return i < row.Length && row[i].Length > 0 ? row[i] : null;
         }
 
+        static int startedAt = -1;
+
+        // as I2 does when the game starts: the language chosen last time (kept in PlayerPrefs), else the first one
         static void Load()
+        {
+            LoadTerms();
+            if (startedAt == PlayerPrefs.loads) return;
+            string saved = PlayerPrefs.GetString("I2 Language", "");
+            startedAt = PlayerPrefs.loads;
+            current = Array.IndexOf(languages, saved) >= 0 ? saved : languages.Length > 0 ? languages[0] : null;
+        }
+
+        static void LoadTerms()
         {
             if (terms != null) return;
             terms = new Dictionary<string, string[]>();
@@ -64,7 +79,6 @@ namespace I2.Loc
                     }
                 }
             }
-            current = languages.Length > 0 ? languages[0] : null;
         }
     }
 

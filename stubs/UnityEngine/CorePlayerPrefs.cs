@@ -21,8 +21,11 @@ namespace UnityEngine
         static readonly JsonSerializerOptions options = new JsonSerializerOptions { NumberHandling = System.Text.Json.Serialization.JsonNumberHandling.AllowNamedFloatingPointLiterals };
         static Store Data { get { if (store == null) Load(); return store; } }
 
+        internal static int loads;    // how many times the prefs were read from disk (each start of the game reads them)
+
         internal static void Load()
         {
+            loads++;
             store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path), options) ?? new Store() : new Store();
         }
 

@@ -1,23 +1,4 @@
-using UnityEngine;
-
-public class Trap_Door_Block : BlockHelper
+//La trampilla de salida es suelo por el que se camina
+public class Trap_Door_Block : Terrain_Block
 {
-    public override bool IsWalkable
-    {
-        get
-        {
-            return b.isWalkable && character == null;
-        }
-    }
-
-    public override void SetCharacter(CharacterBehaviour ch)
-    {
-        character = ch;
-    }
-
-    public override void Init(Block b)
-    {
-        base.Init(b);
-        b.isWalkable = true;
-    }
 }
