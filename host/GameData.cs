@@ -144,7 +144,7 @@ public static class GameData
                 Act("tuto_casa", 0, ev: 1),                                // 3 open the house
                 Act("tuto_caja", 0, ev: 2, interact: false),               // 4 the box
                 Act("tuto_arma", 3, ev: 3, interact: false),               // 5 its weapon
-                Act("tuto_ataque", 0, ev: 4, tap: true),                   // 6 life and automatic attack
+                Act("tuto_ataque", 0, A.LifeTime, ev: 4, life: 4),         // 6 life and automatic attack (timed: a checkpoint never skips it)
                 Act("tuto_zombie", 0, ev: 7),                              // 7 kill the zombie before it sees you
                 Act("tuto_adn", 0, ev: 8, interact: false),                // 8 its DNA
                 Act(null, 0, ev: 9),                                       // 9 taken
@@ -279,10 +279,10 @@ public static class GameData
     static TutorialCheckpoint Check(int action, int checkpoint) => new TutorialCheckpoint { actionID = action, checkPoint = checkpoint };
 
     // A tutorial action: an optional message, an optional event id, finished by a tap on the message (tap) or by its event
-    static TutorialAction Act(string message, float wait, A type = A.FadeAndWait, bool tap = false, bool interact = true, int ev = int.MinValue)
+    static TutorialAction Act(string message, float wait, A type = A.FadeAndWait, bool tap = false, bool interact = true, int ev = int.MinValue, float life = 0)
     {
         return new TutorialAction {
-            actionDescription = message ?? "event " + ev, actionType = type, waitTimeForStartAction = wait,
+            actionDescription = message ?? "event " + ev, actionType = type, waitTimeForStartAction = wait, actionLifeTime = life,
             interactionEnabledWhileThisAction = interact && !tap,
             messageData = new MessageTutorialOption { messageEnabled = message != null, descriptionKey = message ?? "", anchor = MessageAnchor.Bottom },
             fadeData = new FadeTutorialOption { fadeEnabled = tap, triggerEnabled = tap },

@@ -136,6 +136,7 @@ public static class GameScene
         };
         ui.inferiorBar = ui.ui_widgets[7].ui;
         bar = Kit.Go("buttons", ui.inferiorBar).transform;
+        bar.SetAsFirstSibling();                                // the bar's buttons are its first child (TutorialController event 14)
         bar.gameObject.AddComponent<HorizontalLayoutGroup>();
         Transform w(int i) => ui.ui_widgets[i].ui.transform;
         ui.currentSecondsAmountTxt = Kit.Add<Text>("seconds", w(0));

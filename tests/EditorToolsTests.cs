@@ -177,17 +177,20 @@ public class EditorToolsTests : GameTest
     public void MazeIsClosedByABorderAndRepeatsForASeed()
     {
         Boot();
-        UnityEngine.Random.InitState(7);
-        int[,] g = Maze.instance.GenerateMaze(45, 30);
-        Assert.Equal((45, 30), (Maze.instance.xSize, Maze.instance.ySize));
-        Assert.Equal((47, 32), (g.GetLength(0), g.GetLength(1)));
-        List<int> cells = g.Cast<int>().ToList();
-        Assert.All(cells, v => Assert.True(v == 0 || v == 1));
-        Assert.Contains(1, cells);
-        for (int i = 0; i < 47; i++) Assert.True(g[i, 0] == 0 && g[i, 31] == 0, "border at x " + i);
-        for (int j = 0; j < 32; j++) Assert.True(g[0, j] == 0 && g[46, j] == 0, "border at z " + j);
-        UnityEngine.Random.InitState(7);
-        Assert.Equal(cells, Maze.instance.GenerateMaze(45, 30).Cast<int>());
+        for (int seed = 1; seed <= 12; seed++)
+        {
+            UnityEngine.Random.InitState(seed);
+            int[,] g = Maze.instance.GenerateMaze(45, 30);
+            Assert.Equal((45, 30), (Maze.instance.xSize, Maze.instance.ySize));
+            Assert.Equal((47, 32), (g.GetLength(0), g.GetLength(1)));
+            List<int> cells = g.Cast<int>().ToList();
+            Assert.All(cells, v => Assert.True(v == 0 || v == 1));
+            Assert.Contains(1, cells);
+            for (int i = 0; i < 47; i++) Assert.True(g[i, 0] == 0 && g[i, 31] == 0, "border at x " + i);
+            for (int j = 0; j < 32; j++) Assert.True(g[0, j] == 0 && g[46, j] == 0, "border at z " + j);
+            UnityEngine.Random.InitState(seed);
+            Assert.Equal(cells, Maze.instance.GenerateMaze(45, 30).Cast<int>());
+        }
     }
 
     [Fact]

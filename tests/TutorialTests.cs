@@ -54,8 +54,7 @@ public class TutorialTests : GameTest
         Tap(1, 16);
         AtAction(6, 8);
         Assert.True(Until(() => CrossyController.instance.selectedWeapon.weaponID == 5, 5));
-        Continue();
-        AtAction(7, 3);                                                // kill the quest zombie from out of its sight
+        AtAction(7, 6);                                                // kill the quest zombie from out of its sight
         Assert.Equal(1, Tc.tutorialPlayerData.checkpoint);
         Tap(3, 13);
         Assert.True(Until(() => Player == grid[3, 13], 6));
@@ -68,6 +67,7 @@ public class TutorialTests : GameTest
         Assert.NotNull(Tc.highlightedUIItem);
         Continue();
         AtAction(11, 3);
+        Assert.Equal(2, Tc.tutorialPlayerData.checkpoint);
         Tap(5, 21);                                                    // through the gap of the wall
         AtAction(13, 12);                                              // after the camera showed the trap door
         Tap(WorldGenerator.instance.trapDoorBlock);
@@ -80,13 +80,16 @@ public class TutorialTests : GameTest
         Assert.True(Until(() => Tc.currentStep != null && Tc.currentStep.stepID == 1, 3));
     }
 
+    // Resumed from the last checkpoint, the messages tapped before it are skipped but the level's events run again;
+    // seen by the quest zombie before it is killed, the tutorial level is lost and starts again from that checkpoint.
     [Fact]
-    public void SeenByTheQuestZombieTheTutorialIsLostAndRestartsFromItsCheckpoint()
+    public void ResumedFromACheckpointThenSeenByTheQuestZombieTheTutorialStartsAgain()
     {
         Boot();
-        AtAction(1, 8);
-        Continue();
-        AtAction(2, 3);
+        Tc.tutorialPlayerData.checkpoint = 2;
+        Tc.SaveTutorialData();
+        Boot();
+        AtAction(2, 8);                                                // no welcome to tap
         Tap(3, 11);
         AtAction(3, 8);
         Tap(3, 14);
@@ -95,16 +98,41 @@ public class TutorialTests : GameTest
         AtAction(5, 8);
         Assert.True(Until(() => Tc.weaponItem.activeSelf, 5));
         Tap(1, 16);
-        AtAction(6, 8);
-        Continue();
-        AtAction(7, 3);
+        AtAction(7, 12);
+        Assert.Equal(AreaBehaviour.AreaState.Enabled, CrossyController.instance.mAreaRenderer.state);   // automatic attack on
         Tap(6, 14);                                                    // beside the zombie: it sees the player
         Assert.True(Until(() => GameManager.instance.state == GameManager.GameState.Lost, 8));
         Assert.True(Until(() => GameManager.instance.state == GameManager.GameState.Playing, 12));
         Assert.Equal(WorldType.TUTORIAL, GameManager.instance.worldType);
-        Assert.Equal(1, Tc.tutorialPlayerData.checkpoint);
-        Assert.Equal(0, Tc.tutorialPlayerData.step);
-        AtAction(2, 3);                                                // the welcome before the checkpoint is skipped
         Assert.Equal(BlockType.BUNKER_DOOR, WorldGenerator.instance.grid[3, 14].type);
+        Assert.Equal(0, Tc.tutorialPlayerData.step);
+        Assert.Equal(2, Tc.tutorialPlayerData.checkpoint);
+        AtAction(2, 3);
+    }
+
+    // Back in the base from day 4 won: the unlock step points at the farm, then at a rescue, which starts one.
+    [Fact]
+    public void ReachingDayFiveRunsTheUnlockStepThroughTheFarmToARescue()
+    {
+        Boot();
+        Tc.tutorialPlayerData.step = 2;
+        Tc.SaveTutorialData();
+        Boot();
+        GameManager.instance.lastResult = LevelResult.WIN;
+        GameManager.instance.currentLvlType = QuestType.COLLECT_ADN;
+        PlayerProperties.instance.playerData.levelData.level = 5;
+        SceneLoader.instance.LoadScene(1);
+        Assert.Equal(TutorialStepType.UNLOCK, Tc.currentStep.stepType);
+        Run("wait 6");                                                 // the helicopter lands in the base
+        AtAction(0, 1);
+        Continue();
+        AtAction(1, 3);                                                // the farm's button, highlighted with the hand
+        Assert.True(Until(() => Tc.hand.activeSelf && Tc.highlightedUIItem != null, 2));
+        Run("call MenuManager OnClickNextWindow");
+        AtAction(2, 3);
+        Assert.Equal(UIState.GIFTS, MenuManager.instance.GetCurrentWindow().mWindow.windowType);
+        Run("call MenuManager PlayRescueLevel " + (int)QuestType.RESCUE_FARMER);
+        Assert.True(Until(() => Tc.currentStep == null, 3));
+        Assert.Equal(QuestType.RESCUE_FARMER, GameManager.instance.currentLvlType);
     }
 }
