@@ -60,8 +60,8 @@ public class RescueGoldTests : LevelTest
         {
             FurnitureBehaviour furniture = c.GetComponent<FurnitureBehaviour>();
             string before = Parts(furniture);
-            c.OnStartAction();                                  // the player beside it opens it
-            Run("wait " + (c.openTime + 1));
+            TapUntil(c.block, () => c == null, 25);              // the player walks into the bunker and opens it
+            Run("wait 1");
             Assert.NotEqual(before, Parts(furniture));          // its doors/lid/drawer moved or it broke
             Assert.True(c == null);                             // opened: no action left on it
         }
@@ -105,8 +105,8 @@ public class RescueGoldTests : LevelTest
         Play("call FinishLevelManager PlayGoldLevel");
         GoldContainerObstacleBehaviour c = Containers().First();
         Block at = c.block;
-        c.OnStartAction();
-        Run("wait 2");
+        TapUntil(at, () => c == null, 25);
+        Run("wait 1");
         Tap(at);
         Run("wait 3");
         Assert.Equal(1, Object.FindObjectsOfType<GoldPickUpBehaviour>().Sum(p => p.goldAmount));
