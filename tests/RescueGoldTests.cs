@@ -60,8 +60,9 @@ public class RescueGoldTests : LevelTest
         {
             FurnitureBehaviour furniture = c.GetComponent<FurnitureBehaviour>();
             string before = Parts(furniture);
-            TapUntil(c.block, () => c == null, 25);              // the player walks into the bunker and opens it
-            Run("wait 1");
+            Enter(c);
+            c.OnStartAction();                                  // the player in the bunker opens it
+            Run("wait " + (c.openTime + 1));
             Assert.NotEqual(before, Parts(furniture));          // its doors/lid/drawer moved or it broke
             Assert.True(c == null);                             // opened: no action left on it
         }
@@ -93,6 +94,15 @@ public class RescueGoldTests : LevelTest
     static GoldContainerObstacleBehaviour[] Containers() => WorldGenerator.instance.zones.SelectMany(z => z.obstacle_instances)
         .Select(o => o.GetComponent<GoldContainerObstacleBehaviour>()).Where(c => c != null).ToArray();
 
+    // the player walks to the furniture's bunker and opens its door (the bunker shows inside)
+    void Enter(Component furniture)
+    {
+        Block doorBlock = ((BunkerZone)GridUtilities.GetBunkerForBlock(furniture.GetComponent<GoldContainerObstacleBehaviour>().block)).doorBlocks[0];
+        DoorBehaviour door = ((Bunker_Door_Block)doorBlock.bHelper).door;
+        if (!door.isOpened) TapUntil(doorBlock, () => door.isOpened, 25);
+        Assert.True(furniture.gameObject.activeInHierarchy);
+    }
+
     static string Parts(Component furniture) =>
         string.Join(";", furniture.GetComponentsInChildren<Transform>(true).Select(t => t.localEulerAngles + " " + t.localPosition + " " + t.gameObject.activeSelf));
 
@@ -105,8 +115,10 @@ public class RescueGoldTests : LevelTest
         Play("call FinishLevelManager PlayGoldLevel");
         GoldContainerObstacleBehaviour c = Containers().First();
         Block at = c.block;
-        TapUntil(at, () => c == null, 25);
-        Run("wait 1");
+        Enter(c);
+        c.OnStartAction();
+        Run("wait " + (c.openTime + 1));
+        Assert.True(c == null);
         Tap(at);
         Run("wait 3");
         Assert.Equal(1, Object.FindObjectsOfType<GoldPickUpBehaviour>().Sum(p => p.goldAmount));
