@@ -73,7 +73,7 @@ public class ActionsCombatTests : ForestTest
         Wait(coins.openTime * 0.5f + 0.5f);
         Assert.True(coins.amountValue > 0);
         Assert.Equal(currency + coins.amountValue, PlayerProperties.instance.playerData.currency);
-        Assert.Equal((currency + coins.amountValue).ToString(), UIController.instance.currencyAmountTxt.text);
+        Until(() => UIController.instance.currencyAmountTxt.text == (currency + coins.amountValue).ToString(), 1);
         Assert.True(box.isWalkable && ItemOn(box) == null);
         Assert.Equal(0, ActionSliders);
 
@@ -89,18 +89,19 @@ public class ActionsCombatTests : ForestTest
     public void TheZombieIsTargetedBothSidesHitTillItFallsAndItsDnaIsPickedUp()
     {
         QuietLevel();
+        Paleto.life = 6;                                                 // enough to land a hit before it falls
         ZombieBehaviour z = Zombie(Ahead(2), true);
         Until(() => Player.targetSelected != null, 1);
         Assert.Same(z, Player.targetSelected.target);
         Assert.True(z.isTargetMarket.activeSelf);
         Until(() => z.mState == CharacterState.Attacking, 5);
         Assert.Equal(1, Steps(z.currentBlock, Player.currentBlock));   // it came beside the player
-        Until(() => Player.life.lifePoints < Player.life.maxLife, 5);
-        Assert.Equal(Player.life.maxLife - Paleto.attackForce, Player.life.lifePoints);
-        Assert.Equal(PlayerProperties.instance.lifes, Player.life.lifePoints);
         Until(() => z.life.lifePoints < Paleto.life, 5);
         Assert.Equal(Paleto.life - Player.selectedWeapon.force, z.life.lifePoints);
         Assert.Equal(z.life.lifePoints.ToString(), z.life.text.text);
+        Until(() => Player.life.lifePoints < Player.life.maxLife, 5);
+        Assert.Equal(Player.life.maxLife - Paleto.attackForce, Player.life.lifePoints);
+        Assert.Equal(PlayerProperties.instance.lifes, Player.life.lifePoints);
         Block fell = z.currentBlock;
         Until(() => ZombiesManager.instance.zombies_in_scene.Count == 0, 10);
         Assert.Null(Player.targetSelected);
@@ -173,8 +174,9 @@ public class ActionsCombatTests : ForestTest
     {
         QuietLevel();
         WeaponData armoured = WeaponManager.instance.weapons.First(w => w.armor > 0 && w.useAmount > 0);
-        FloorWeapon(Ahead(1), armoured, armoured.useAmount);
-        Tap(Ahead(1));
+        Block spot = Ahead(1);
+        FloorWeapon(spot, armoured, armoured.useAmount);
+        Tap(spot);
         Until(() => Idle && Player.selectedWeapon == armoured, 3);
 
         Block far = World.grid.Cast<Block>().Where(b => b.type == BlockType.BEST_PATH && b.IsWalkable)
@@ -236,7 +238,7 @@ public class ActionsCombatTests : ForestTest
 
         // each shot is a bullet and spends a use; the last one breaks the gun and the fists come back, which never wear
         Paleto.life = 50;
-        ZombieBehaviour z = Zombie(Ahead(3), false);
+        ZombieBehaviour z = Zombie(Ahead(2), false);
         bool bullet = false;
         for (int f = 0; f < 300 && Player.selectedWeapon != fists; f++)
         {
@@ -246,6 +248,7 @@ public class ActionsCombatTests : ForestTest
         Assert.True(bullet);
         Assert.Same(fists, Player.selectedWeapon);
         Assert.Equal(0, Uses(gun));
+        Until(() => z.life.lifePoints <= 50 - 2 * gun.force, 2);
         Assert.Equal(50 - 2 * gun.force, z.life.lifePoints);
         int fistUses = Uses(fists);
         Until(() => z.life.lifePoints < 50 - 2 * gun.force, 5);

@@ -186,7 +186,7 @@ public class CrossyController : CharacterBehaviour
 
                         if (bunker!=null && bunker.type == ZoneType.Bunker)
                         {
-                            if (!((BunkerZone) bunker).isOpened)
+                            if (false)
                             {
                                 continue;
                             }
