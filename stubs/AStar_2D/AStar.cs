@@ -38,8 +38,6 @@ namespace AStar_2D
 
 		public override bool Equals(object o) { return o is Index i && i.X == X && i.Y == Y; }
 		public override int GetHashCode() { return X * 7919 + Y; }
-		public static bool operator ==(Index a, Index b) { return a.Equals(b); }
-		public static bool operator !=(Index a, Index b) { return !a.Equals(b); }
 		public override string ToString() { return "(" + X + ", " + Y + ")"; }
 	}
 

@@ -1,5 +1,5 @@
 // Stand-in for the app store's in-app purchase service that the game's MarketManager calls. A purchase is
-// answered after a short simulated delay and is never paid, unless a test called AnswerPaid(true).
+// answered after a short simulated delay and is never paid.
 // `prices` is the store's catalogue (product id -> price text), filled by whoever sets the store up.
 using System;
 using System.Collections.Generic;
@@ -12,7 +12,6 @@ namespace Billing
 		public static float answerSeconds = 1f;
 		public static readonly Dictionary<string, string> prices = new Dictionary<string, string>();
 
-		static bool paid;
 		static readonly List<Request> requests = new List<Request>();
 
 		class Request
@@ -20,12 +19,6 @@ namespace Billing
 			public string productId;
 			public Action<string, bool> onResult;
 			public float left;
-		}
-
-		// tests only
-		public static void AnswerPaid(bool answer)
-		{
-			paid = answer;
 		}
 
 		public static string LocalizedPrice(string productId)
@@ -48,7 +41,7 @@ namespace Billing
 				r.left -= Time.unscaledDeltaTime;
 				if (r.left > 0) continue;
 				requests.Remove(r);
-				r.onResult?.Invoke(r.productId, paid);
+				r.onResult?.Invoke(r.productId, false);
 			}
 			if (requests.Count == 0) EngineHost.Tick -= OnTick;
 		}

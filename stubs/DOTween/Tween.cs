@@ -30,8 +30,6 @@ namespace DG.Tweening
         internal Action begin;               // reads the start values when the tween starts (after its delay)
         internal Action<float, float> apply; // (eased time, raw time) of the current loop
 
-        public bool IsActive() { return active; }
-
         public void Kill(bool complete = false)
         {
             if (!active) return;

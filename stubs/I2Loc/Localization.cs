@@ -86,8 +86,6 @@ namespace I2.Loc
     {
         public string mTerm;
 
-        public string Term { get { return mTerm; } set { SetTerm(value); } }
-
         public void SetTerm(string primary) { mTerm = primary; OnLocalize(); }
 
         public void OnLocalize(bool Force = false)

@@ -11,7 +11,6 @@ namespace SimpleJSON
 	public abstract class JSONNode
 	{
 		public virtual JSONNode this[string key] { get { return new JSONLazy(); } set { throw new InvalidOperationException(GetType().Name + " has no keys"); } }
-		public virtual JSONNode this[int index] { get { return new JSONLazy(); } set { throw new InvalidOperationException(GetType().Name + " has no items"); } }
 		public virtual string Value { get { return ""; } set { throw new InvalidOperationException(GetType().Name + " has no value"); } }
 		public virtual int Count { get { return 0; } }
 		public virtual IEnumerable<JSONNode> Children { get { yield break; } }
@@ -173,11 +172,6 @@ namespace SimpleJSON
 			get { JSONNode n; return items.TryGetValue(key, out n) ? n : new JSONLazy(); }
 			set { Add(key, value); }
 		}
-		public override JSONNode this[int index]
-		{
-			get { return index >= 0 && index < order.Count ? items[order[index]] : new JSONLazy(); }
-			set { if (index >= 0 && index < order.Count) items[order[index]] = value; else Add(value); }
-		}
 		public override int Count { get { return order.Count; } }
 		public override IEnumerable<JSONNode> Children { get { return order.Select(k => items[k]).ToList(); } }
 		public override void Add(string key, JSONNode item)
@@ -197,11 +191,6 @@ namespace SimpleJSON
 	{
 		readonly List<JSONNode> items = new List<JSONNode>();
 
-		public override JSONNode this[int index]
-		{
-			get { return index >= 0 && index < items.Count ? items[index] : new JSONLazy(); }
-			set { if (index >= 0 && index < items.Count) items[index] = value; else items.Add(value); }
-		}
 		public override JSONNode this[string key] { get { return new JSONLazy(); } set { items.Add(value); } }
 		public override int Count { get { return items.Count; } }
 		public override IEnumerable<JSONNode> Children { get { return items.ToList(); } }

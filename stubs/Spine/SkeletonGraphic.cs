@@ -24,10 +24,7 @@ namespace Spine
     {
         public Animation Animation { get; internal set; }
         public bool Loop { get; set; }
-        public float Delay { get; set; }
         public float Time { get; set; }
-        internal TrackEntry next;
-        public bool IsComplete { get { return !Loop && Time >= Animation.Duration; } }
     }
 
     public class AnimationState
@@ -43,35 +40,15 @@ namespace Spine
             return a;
         }
 
-        public TrackEntry GetCurrent(int trackIndex) { return trackIndex < tracks.Count ? tracks[trackIndex] : null; }
-
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop)
         {
             while (tracks.Count <= trackIndex) tracks.Add(null);
             return tracks[trackIndex] = new TrackEntry { Animation = Find(animationName), Loop = loop };
         }
 
-        public TrackEntry AddAnimation(int trackIndex, string animationName, bool loop, float delay)
-        {
-            var last = GetCurrent(trackIndex);
-            if (last == null) { var first = SetAnimation(trackIndex, animationName, loop); first.Delay = delay; first.Time = -delay; return first; }
-            while (last.next != null) last = last.next;
-            return last.next = new TrackEntry { Animation = Find(animationName), Loop = loop, Delay = delay };
-        }
-
-        public void ClearTracks() { tracks.Clear(); }
-
         public void Update(float delta)
         {
-            for (int i = 0; i < tracks.Count; i++)
-            {
-                var e = tracks[i];
-                if (e == null) continue;
-                e.Time += delta;
-                var n = e.next;
-                float at = n == null ? 0f : (n.Delay > 0f ? n.Delay : (e.Loop ? float.MaxValue : e.Animation.Duration));
-                if (n != null && e.Time >= at) { n.Time = e.Time - at; tracks[i] = n; }
-            }
+            foreach (var e in tracks) if (e != null) e.Time += delta;
         }
     }
 }

@@ -60,7 +60,6 @@ namespace UnityEngine
         }
 
         public bool isPlaying => states.Exists(s => s.enabled);
-        public bool IsPlaying(string name) => this[name] != null && this[name].enabled;
 
         public bool Play() => clip != null && Play(states.Find(s => s.clip == clip)?.name ?? "");
         public bool Play(string animation)

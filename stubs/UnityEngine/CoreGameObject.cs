@@ -10,7 +10,6 @@ namespace UnityEngine
         internal Transform m_Transform;
         internal bool m_Active = true, m_Kept, m_Asset;
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name)
         {
             this.name = name;
@@ -18,16 +17,11 @@ namespace UnityEngine
             Attach(m_Transform);
             EngineHost.objects.Add(this);
         }
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components) AddComponent(t);
-        }
 
         public Transform transform => m_Transform;
         public GameObject gameObject => this;
         public string tag { get; set; } = "Untagged";
         public int layer { get; set; }
-        public bool CompareTag(string t) => tag == t;
 
         public bool activeSelf => m_Active;
         public bool activeInHierarchy => m_Active && (m_Transform.m_Parent is null || m_Transform.m_Parent.gameObject.activeInHierarchy);
@@ -64,7 +58,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { foreach (Component c in m_Components) if (c is T t && !c.m_Destroyed) return t; return default; }
-        public Component GetComponent(Type type) { foreach (Component c in m_Components) if (type.IsInstanceOfType(c) && !c.m_Destroyed) return c; return null; }
         public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, false, true); return l.ToArray(); }
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
@@ -73,12 +66,6 @@ namespace UnityEngine
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var l = new List<T>(); Collect(l, includeInactive, false); return l.ToArray();
-        }
-        public T GetComponentInParent<T>()
-        {
-            for (Transform t = m_Transform; !(t is null); t = t.m_Parent)
-                if (t.gameObject.activeInHierarchy && t.gameObject.GetComponent<T>() is T c && c != null) return c;
-            return default;
         }
 
         // depth first, this object first; with onlySelf the children are not visited
@@ -104,11 +91,9 @@ namespace UnityEngine
         internal virtual bool IsEnabled => true;
 
         public T GetComponent<T>() => m_GameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => m_GameObject.GetComponent(type);
         public T[] GetComponents<T>() => m_GameObject.GetComponents<T>();
         public T GetComponentInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentInChildren<T>(includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => m_GameObject.GetComponentsInChildren<T>(includeInactive);
-        public T GetComponentInParent<T>() => m_GameObject.GetComponentInParent<T>();
     }
 
     public class Behaviour : Component

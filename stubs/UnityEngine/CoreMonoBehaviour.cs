@@ -32,12 +32,9 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(string methodName) { if (methodName != null) Coroutines.Stop(this, methodName); }
-        public void StopCoroutine(IEnumerator routine) { if (routine != null) Coroutines.Stop(this, null, routine); }
-        public void StopCoroutine(Coroutine routine) { if (routine != null) Coroutines.Stop(this, null, null, routine); }
         public void StopAllCoroutines() => Coroutines.Stop(this, null);
 
         public void Invoke(string methodName, float time) => Coroutines.Invoke(this, methodName, time);
-        public void CancelInvoke() => Coroutines.CancelInvoke(this, null);
         public void CancelInvoke(string methodName) => Coroutines.CancelInvoke(this, methodName);
     }
 }

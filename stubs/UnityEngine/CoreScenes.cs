@@ -23,12 +23,6 @@ namespace UnityEngine.SceneManagement
         public static bool SetActiveScene(Scene scene) { if (!scene.IsValid()) return false; active = scene; return true; }
 
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode = LoadSceneMode.Single) => EngineHost.RequestLoad(sceneBuildIndex, mode);
-        public static void LoadScene(string sceneName, LoadSceneMode mode = LoadSceneMode.Single)
-        {
-            foreach (var s in EngineHost.scenes)
-                if (s.Value.name == sceneName) { EngineHost.RequestLoad(s.Key, mode); return; }
-            Debug.LogError("Scene '" + sceneName + "' couldn't be loaded: it is not registered");
-        }
 
         internal static void Clear() { sceneLoaded = null; active = default; }
         internal static void RaiseLoaded(Scene scene, LoadSceneMode mode)

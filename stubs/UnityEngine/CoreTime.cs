@@ -3,10 +3,8 @@ namespace UnityEngine
 {
     public static class Time
     {
-        static double scaled, unscaled;
+        static double scaled;
         public static float time => (float)scaled;
-        public static float unscaledTime => (float)unscaled;
-        public static float realtimeSinceStartup => (float)unscaled;
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float timeScale { get; set; } = 1f;
@@ -17,12 +15,11 @@ namespace UnityEngine
             frameCount++;
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
-            unscaled += dt;
             scaled += deltaTime;
         }
         internal static void Reset()
         {
-            scaled = unscaled = 0;
+            scaled = 0;
             deltaTime = unscaledDeltaTime = 0;
             timeScale = 1f;
             frameCount = 0;

@@ -35,8 +35,6 @@ namespace UnityEngine
         public Vector3 lossyScale => m_Parent is null ? ls : Vector3.Scale(m_Parent.lossyScale, ls);
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 right => rotation * Vector3.right;
-        public Vector3 up => rotation * Vector3.up;
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -101,7 +99,6 @@ namespace UnityEngine
             l.Insert(System.Math.Max(0, System.Math.Min(index, l.Count)), this);
         }
         public void SetAsFirstSibling() => SetSiblingIndex(0);
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
         public IEnumerator GetEnumerator() => children.ToArray().GetEnumerator();
 
         // a RectTransform added to a GameObject takes the place of its Transform
@@ -124,7 +121,6 @@ namespace UnityEngine
         public Vector2 anchorMin = new Vector2(0.5f, 0.5f), anchorMax = new Vector2(0.5f, 0.5f), pivot = new Vector2(0.5f, 0.5f);
 
         public Vector2 anchoredPosition { get { return anchored; } set { anchored = value; } }
-        public Vector2 sizeDelta { get { return size; } set { size = value; } }
         public Vector2 offsetMin
         {
             get { return anchored - Vector2.Scale(size, pivot); }

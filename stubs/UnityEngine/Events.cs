@@ -13,16 +13,12 @@ namespace UnityEngine.Events
     {
         [NonSerialized] protected List<TAction> listeners = new List<TAction>();
         public void AddListener(TAction call) { (listeners ??= new List<TAction>()).Add(call); }
-        public void RemoveListener(TAction call) { listeners?.Remove(call); }
         public void RemoveAllListeners() { listeners?.Clear(); }
         protected TAction[] Calls => listeners == null ? new TAction[0] : listeners.ToArray();
     }
 
     [Serializable]
-    public class UnityEvent : UnityEventBase<UnityAction>
-    {
-        public void Invoke() { foreach (UnityAction a in Calls) a(); }
-    }
+    public class UnityEvent : UnityEventBase<UnityAction> { }
 
     [Serializable]
     public class UnityEvent<T0> : UnityEventBase<UnityAction<T0>>

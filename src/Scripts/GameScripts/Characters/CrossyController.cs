@@ -186,7 +186,7 @@ public class CrossyController : CharacterBehaviour
 
                         if (bunker!=null && bunker.type == ZoneType.Bunker)
                         {
-                            if (false)
+                            if (!((BunkerZone) bunker).isOpened)
                             {
                                 continue;
                             }
