@@ -58,12 +58,12 @@ public static class GameData
             Billing.StoreService.prices[id] = price;
         Weapons[0].rechargeTime = 0;
 
-        // type, day it appears, life, force, attack rate, reach, speed, sight, translation key
+        // type, day it appears, life, force (at least the best armour: a hit never heals), attack rate, reach, speed, sight, translation key
         Zombies = new List<ZombieData> {
-            Zombie(ZombieType._PALETO, 1, 3, 1, 1.2f, 1, 1.5f, 3f, 0),
-            Zombie(ZombieType.GRANJERO, 3, 4, 1, 1.5f, 3, 1.2f, 4f, 2),
-            Zombie(ZombieType.ESQUELETOS_ARQUEROS, 5, 4, 2, 1.6f, 4, 1.3f, 5f, 4),
-            Zombie(ZombieType.MJ, 7, 6, 2, 2f, 3, 1.4f, 5f, 3),
+            Zombie(ZombieType._PALETO, 1, 3, 2, 1.2f, 1, 1.5f, 3f, 0),
+            Zombie(ZombieType.GRANJERO, 3, 4, 2, 1.5f, 3, 1.2f, 4f, 2),
+            Zombie(ZombieType.ESQUELETOS_ARQUEROS, 5, 4, 3, 1.6f, 4, 1.3f, 5f, 4),
+            Zombie(ZombieType.MJ, 7, 6, 3, 2f, 3, 1.4f, 5f, 3),
         };
 
         LevelModes = new List<GameLevelTypeData> {

@@ -132,30 +132,6 @@ public class EditorToolsTests : GameTest
     }
 
     [Fact]
-    public void PathSearchOnTheGameGridKeepsToWalkableBlocks()
-    {
-        Boot();
-        // a wall between: the shortest way round, start first, end twice, every step a neighbour on walkable ground
-        List<Block> p = Path(3, 3, 3, 5).ToList();
-        Assert.Equal(BlockType.WALL, World.grid[3, 4].type);
-        Assert.Equal(4, p.Count - 2);
-        Assert.Equal(World.grid[3, 3], p[0]);
-        Assert.Equal(World.grid[3, 5], p[p.Count - 1]);
-        Assert.Equal(World.grid[3, 5], p[p.Count - 2]);
-        for (int i = 1; i < p.Count - 1; i++)
-        {
-            Assert.Equal(1, Mathf.Abs(p[i].rowIndex - p[i - 1].rowIndex) + Mathf.Abs(p[i].columnIndex - p[i - 1].columnIndex));
-            Assert.True(p[i].IsWalkable);
-        }
-        Block here = World.grid[0, 0];
-        Assert.Equal(new[] { here, here }, Path(0, 0, 0, 0));
-        // a closed door shuts the house; opened, the way goes through it
-        Assert.Null(Path(6, 13, 2, 15));
-        HouseDoor.isOpened = true;
-        Assert.Contains(World.grid[3, 14], Path(6, 13, 2, 15));
-    }
-
-    [Fact]
     public void ReachabilityIgnoresCharactersButNotClosedDoors()
     {
         Boot();

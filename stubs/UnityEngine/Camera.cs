@@ -55,7 +55,7 @@ namespace UnityEngine
         // then OnPostRender runs on the scripts of the camera's GameObject, as Unity calls it after drawing.
         static readonly Dictionary<System.Type, MethodInfo> postRender = new Dictionary<System.Type, MethodInfo>();
         static void Hook() { EngineHost.Tick -= Render; EngineHost.Tick += Render; }
-        public static void Render()
+        static void Render()
         {
             GL.NewFrame();
             foreach (Camera c in Active)

@@ -106,12 +106,11 @@ namespace UnityEngine
             foreach (Coroutine c in running.ToArray()) if (!c.done && c.atEndOfFrame) Run(c);
         }
 
-        // stops the owner's routines: all (both null), those started by that method name, or that one routine
-        internal static void Stop(MonoBehaviour owner, string methodName, IEnumerator routine = null, Coroutine handle = null)
+        // stops the owner's routines: all (null), or those started by that method name
+        internal static void Stop(MonoBehaviour owner, string methodName)
         {
             foreach (Coroutine c in running.ToArray())
-                if (ReferenceEquals(c.owner, owner) && (handle == null || c == handle) && (routine == null || c.routine == routine)
-                    && (methodName == null || c.methodName == methodName))
+                if (ReferenceEquals(c.owner, owner) && (methodName == null || c.methodName == methodName))
                     Finish(c, false);
         }
 
