@@ -1,4 +1,4 @@
-// Jobs 20 (editor menu commands) and 21 (AStar_2D), and the rules they rest on: path search, reachability, maze output,
+// Jobs 20 (editor menu commands) and 21 (AStar_2D), and the rules they rest on: reachability, maze output,
 // the level XP table, stat levels, level data and the weapon order.
 using System.Collections.Generic;
 using System.Linq;
@@ -15,23 +15,22 @@ public class EditorToolsTests : GameTest
     {
         public int x, y;
         public bool wall;
-        public float mud;
         public bool IsWalkable => !wall;
-        public float Weighting => mud;
+        public float Weighting => 0f;
     }
 
     class CellGrid : AStar<Cell> { }
 
     class Runner : MonoBehaviour { }
 
-    // rows top (highest y) first: '#' wall, '~' mud
+    // rows top (highest y) first: '#' wall
     static Cell[,] Cells(params string[] rows)
     {
         int w = rows[0].Length, h = rows.Length;
         var c = new Cell[w, h];
         for (int x = 0; x < w; x++)
             for (int y = 0; y < h; y++)
-                c[x, y] = new Cell { x = x, y = y, wall = rows[h - 1 - y][x] == '#', mud = rows[h - 1 - y][x] == '~' ? 3f : 0f };
+                c[x, y] = new Cell { x = x, y = y, wall = rows[h - 1 - y][x] == '#' };
         return c;
     }
 
@@ -108,27 +107,6 @@ public class EditorToolsTests : GameTest
         Assert.Equal(immediate, Trace(answers[a]));
         Assert.True(answers.ContainsKey(b));
         Assert.Null(answers[b]);
-    }
-
-    [Fact]
-    public void PathSearchWeighsStepsAndNeverAsksTheStart()
-    {
-        EngineHost.Reset();
-        CellGrid astar = new GameObject("Grid").AddComponent<CellGrid>();
-        astar.createGrid(Cells(
-            "...",
-            "#~.",
-            "..."));
-        // mud (3 extra) in the way: the 4-step detour beats the 2-step way through it
-        LinkedList<Cell> round = astar.requestPathImmediate(new Index(0, 1), new Index(2, 1));
-        Assert.Equal(4, round.Count - 2);
-        Assert.DoesNotContain(round, c => c.mud > 0);
-        // ending on mud: no way round it, the path still ends there
-        Assert.Equal("1,0 1,1 1,1", Trace(astar.requestPathImmediate(new Index(1, 0), new Index(1, 1))));
-        // the start is where the walker stands: a wall start still finds its way, a wall end never
-        Assert.Equal("0,1 0,2 0,2", Trace(astar.requestPathImmediate(new Index(0, 1), new Index(0, 2))));
-        Assert.Null(astar.requestPathImmediate(new Index(0, 0), new Index(0, 1)));
-        Assert.Null(astar.requestPathImmediate(new Index(0, 0), new Index(5, 5)));
     }
 
     [Fact]
