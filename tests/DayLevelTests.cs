@@ -80,6 +80,8 @@ public class DayLevelTests : ForestTest
         Until(() => Gm.state == GameManager.GameState.Playing, 4);
         Assert.Same(GridUtilities.GetBlockWithOperation(World.startPointBlock, new Vector2(0, 1)), Player.currentBlock);
         Assert.Same(bought, Player.selectedWeapon);
+        Assert.Same(bought.weaponMesh, Player.weaponMesh.sharedMesh);     // held, with its life bar over it
+        Assert.True(Player.life.slider.gameObject.activeSelf);
         Assert.Equal(bought.useAmount, PlayerProperties.instance.GetPlayerWeaponData(bought.weaponID).useAmount);
         float left = TimeManager.instance.leftTime;
         Assert.InRange(left, level.timeAvailable - 0.5f, level.timeAvailable);

@@ -246,7 +246,7 @@ public class CrossyController : CharacterBehaviour
             lightsaberEffect.SetActive(true);
         }
         
-        if (WorldGenerator.instance.currentWorldType != WorldType.FOREST)
+        if (WorldGenerator.instance.currentWorldType != WorldType.BASE)
         {
             if (selectedWeapon.weaponMesh != null)
             {
@@ -278,7 +278,7 @@ public class CrossyController : CharacterBehaviour
     {
         maxLife = lifeAmount;
         life.Initialize(this, true);
-        if (WorldGenerator.instance.currentWorldType != WorldType.FOREST)
+        if (WorldGenerator.instance.currentWorldType != WorldType.BASE)
         {
             if (WorldGenerator.instance.currentWorldType != WorldType.TUTORIAL)
             {
