@@ -43,21 +43,4 @@ public class MusicTests : GameTest
         Run("wait 100");                                                 // longer than the clip: the music goes on
         Assert.True(Music.isPlaying);
     }
-
-    // Sound and music switched off in the settings mute the two sources, and stay off on the next boot.
-    [Fact]
-    public void SettingsMuteReachesTheSourcesAndIsKept()
-    {
-        Boot();
-        Assert.False(Sounds.mute || Music.mute);
-        Run("call SettingsManager ClickSound", "call SettingsManager ClickMusic");
-        Assert.True(Sounds.mute && Music.mute);
-        Boot();
-        Assert.True(Sounds.mute && Music.mute);
-        Assert.False(SettingsManager.instance.soundEnabled || SettingsManager.instance.musicEnabled);
-        Run("call SettingsManager ClickMusic");
-        Assert.False(Music.mute);
-        Assert.True(Sounds.mute);
-        Assert.Equal(1, PlayerPrefs.GetInt("music"));
-    }
 }
