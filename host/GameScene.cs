@@ -225,7 +225,8 @@ public static class GameScene
 
         Popup<PlayerInfoWindowController>("PlayerInfoWindow");
         Popup<PlundeModeInfoWindowController>("PlunderModeInfoWindow");
-        Popup<HistoryModeInfoWindowController>("HistoryModeInfoWindow");
+        var history = Popup<HistoryModeInfoWindowController>("HistoryModeInfoWindow");
+        for (int i = 0; i < 4; i++) { Text line = Kit.Add<Text>("line" + i, history.windowContent); line.Get<HistoryModeItemBehaviour>().text = line; }
         Popup<WeaponInfoWindowController>("WeaponInfoWindow");
         Popup<ZombieInfoWindowController>("ZombieInfoWindow");
         var waiting = Popup<WaitingGeneralWindowController>("WaitingWindow");

@@ -126,13 +126,17 @@ public class ActionsCombatTests : ForestTest
         Assert.Same(inside, shut.currentBlock);
         Assert.Same(far, open.currentBlock);                             // too far to see the player
         Assert.Equal(CharacterState.None, open.mState);
+        Tap(far);                                                        // a tap on the targeted zombie: the player goes to hit it
+        Until(() => open.life.lifePoints < Paleto.life, 20);
+        Assert.True(Steps(Player.currentBlock, open.currentBlock) <= Player.selectedWeapon.attackDistance);
+        open.OnGetAttacked(open.life.lifePoints);
+        Walk(outside);
 
         DoorOf(door).OnStartAction();
         Until(() => DoorOf(door).isOpened, 2);
         Until(() => Player.targetSelected.target == shut, 1);
         Until(() => shut.mState == CharacterState.Attacking, 5);
         Assert.Same(door, shut.currentBlock);
-        Assert.Same(far, open.currentBlock);
     }
 
     [Fact]

@@ -245,6 +245,10 @@ public class WindowsTests : ReturningPlayerTest
         Assert.False(FinishLevelManager.instance.historyButton.timerBanner.activeSelf);
         Run("call HistoryModeInfoWindowController ShowWindow 0", "call PlundeModeInfoWindowController ShowWindow");
         Assert.True(HistoryModeInfoWindowController.instance.window.activeSelf && PlundeModeInfoWindowController.instance.window.activeSelf);
+        string[] lines = HistoryModeInfoWindowController.instance.windowContent.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
+        Assert.Equal("Collect what the day asks for and reach the trap door before the helicopter leaves.", lines[0]);
+        Assert.StartsWith("Tip: ", lines[1]);
+        Assert.Equal(new[] { "- New weapon available", "- New zombie discovered" }, lines.Skip(2));   // day 5 brings both
         Run("call HistoryModeInfoWindowController HideWindow", "call PlundeModeInfoWindowController HideWindow", "wait 0.5");
         Assert.False(HistoryModeInfoWindowController.instance.window.activeSelf || PlundeModeInfoWindowController.instance.window.activeSelf);
     }

@@ -8,6 +8,13 @@ public class TargetDataBlock : TargetDataBase
 
     protected override Block FindBlock()
     {
+        //Un bloque con otro personaje: el bloque desde el que atacarle
+        CharacterBehaviour character = block.bHelper.character;
+        if (character != null && character != owner)
+        {
+            return owner.FindSuitableBlockToAttack(character);
+        }
+
         return block;
     }
 }

@@ -28,6 +28,14 @@ public class HistoryModeInfoWindowController : MonoBehaviour
         backgroundImage.color = Color.clear;
         backgroundImage.DOColor(activeColor, .4f);
         window.SetActive(true);
+
+        //Lineas del dia: descripcion, consejo y lo nuevo que trae al completarlo
+        int nextDay = PlayerProperties.instance.playerData.level + 1;
+        HistoryModeItemBehaviour[] items = windowContent.GetComponentsInChildren<HistoryModeItemBehaviour>();
+        items[0].Initialize(HistoryItemType.Description);
+        items[1].Initialize(HistoryItemType.Tip);
+        items[2].Initialize(WeaponManager.instance.NewWeaponForLevel(nextDay) != null ? HistoryItemType.NewWeapon : HistoryItemType.Empty);
+        items[3].Initialize(ZombiesManager.instance.NewZombieForLevel(nextDay) ? HistoryItemType.NewZombie : HistoryItemType.Empty);
     }
 
     public void HideWindow()
