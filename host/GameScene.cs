@@ -197,6 +197,10 @@ public static class GameScene
         finish.backgroundLoseColor = new Color(0.3f, 0, 0, 0.8f);
         finish.historyButton = Kit.Add<HistoryModeButton>("historyButton", stats.window);
         finish.historyButton.timerBanner = Hidden("timerBanner", finish.historyButton);
+        finish.historyButton.timeLeftLabel = Kit.Add<Text>("timeLeft", finish.historyButton.timerBanner);
+        finish.playButton = Kit.Add<Button>("playButton", finish.historyButton).gameObject;
+        finish.payTimeButton = Kit.Add<Button>("payTimeButton", finish.historyButton).gameObject;
+        finish.pricePayQuestTimeLabel = Kit.Add<Text>("price", finish.payTimeButton);
 
         var circle = Kit.Add<FinishCircleController>("FinishCircle", canvas);
         circle.circle = Kit.Go("circle", circle, true).GetComponent<RectTransform>();
@@ -283,6 +287,7 @@ public static class GameScene
             : state == UIState.LABORATORY ? "laboratorio" : "helipuerto");
         c.sectionNameLabel.gameObject.SetActive(false);
         c.notificationImage = Hidden("notification", button);
+        typeof(T).GetField("notificationAmountTxt")?.SetValue(c, Kit.Add<Text>("notificationAmount", c.notificationImage));
         return c;
     }
 

@@ -20,6 +20,9 @@ public abstract class GameTest : IDisposable
         return string.Join("\n", commands.Select(GameSession.Execute));
     }
 
+    protected static bool Shown(UnityEngine.Component c) => c != null && c.gameObject.activeInHierarchy;
+    protected static bool Shown(UnityEngine.GameObject g) => g != null && g.activeInHierarchy;
+
     public void Dispose()
     {
         File.Delete(prefs);

@@ -50,9 +50,6 @@ public abstract class LevelTest : GameTest
         Assert.True(done(), "not reached in " + seconds + " s");
     }
 
-    protected static bool Shown(Component c) => c != null && c.gameObject.activeInHierarchy;
-    protected static bool Shown(GameObject g) => g != null && g.activeInHierarchy;
-
     // the saved progress as the next boot reads it
     protected static PlayerLevel Saved => new PlayerLevel(JSON.Parse(PlayerPrefs.GetString("player"))["level"]);
 }

@@ -121,6 +121,7 @@ public class WindowsTests : ReturningPlayerTest
     public void LaboratoryShowsZombiesInfoAndNewZombieNotices()
     {
         BootReturning(3, 0, pd => pd.zombies[0].isNew = false);            // day 1's zombie seen, day 3's new
+        Assert.True(Shown(LaboratoryManager.instance.notificationAmountTxt));   // the count shows on the bar's badge
         Run("call MenuManager OnClickNextWindow", "call MenuManager OnClickNextWindow", "wait 0.5");
         Assert.True(Open(3));
         ZombieUIItem[] items = LaboratoryManager.instance.items.ToArray();
@@ -226,7 +227,7 @@ public class WindowsTests : ReturningPlayerTest
     [Fact]
     public void InfoWindowsShowPlayerDataStatsAndModes()
     {
-        BootReturning(4);
+        BootReturning(4, 2000);
         Run("call PlayerInfoWindowController ShowWindow");
         PlayerInfoWindowController player = PlayerInfoWindowController.instance;
         Assert.True(player.window.activeSelf);
@@ -243,6 +244,14 @@ public class WindowsTests : ReturningPlayerTest
 
         Assert.True(FinishLevelManager.instance.historyButton.available);
         Assert.False(FinishLevelManager.instance.historyButton.timerBanner.activeSelf);
+        FinishLevelManager finish = FinishLevelManager.instance;         // locked for 5 minutes: its time, price and pay button show
+        PlayerProperties.instance.playerData.levelData.unlockLevelDateTime = UnbiasedTime.Instance.Now().AddMinutes(5);
+        Run("call FinishLevelManager UpdateState", "wait 0.1");
+        Assert.True(Shown(finish.historyButton.timeLeftLabel) && Shown(finish.pricePayQuestTimeLabel) && !Shown(finish.playButton));
+        Assert.InRange(int.Parse(finish.pricePayQuestTimeLabel.text), 950, 1000);
+        Run("call FinishLevelManager PayTime", "wait 0.1");
+        Assert.True(Shown(finish.playButton) && !Shown(finish.payTimeButton) && !Shown(finish.historyButton.timeLeftLabel));
+        Assert.True(finish.historyButton.available);
         Run("call HistoryModeInfoWindowController ShowWindow 0", "call PlundeModeInfoWindowController ShowWindow");
         Assert.True(HistoryModeInfoWindowController.instance.window.activeSelf && PlundeModeInfoWindowController.instance.window.activeSelf);
         string[] lines = HistoryModeInfoWindowController.instance.windowContent.GetComponentsInChildren<UnityEngine.UI.Text>().Select(t => t.text).ToArray();
