@@ -97,7 +97,9 @@ public static class BootScene
 
         var msg = Kit.Add<TutorialMessageBehaviour>("TutorialMessage", canvas);
         msg.message_widget = Kit.Go("messageWidget", msg);
-        msg.message_widget.AddComponent<AudioSource>();
+        var typing = msg.message_widget.AddComponent<AudioSource>();
+        typing.clip = Clip("typing", 0.5f);
+        typing.loop = true;
         msg.message_widget.AddComponent<Image>();
         msg.message_widget.SetActive(false);
         msg.messageDescription = Kit.Add<Text>("messageText", msg.message_widget);

@@ -220,6 +220,7 @@ public static class GameScene
         var settings = Popup<SettingsManager>("SettingsManager");
         settings.banners = Enumerable.Range(0, 5).Select(i => Kit.Go("option" + i, settings.window).GetComponent<RectTransform>()).ToArray();
         settings.mainLight = sun;
+        settings.otherSources = new[] { TutorialController.instance.messageBehaviour.message_widget.GetComponent<AudioSource>() };
         settings.rateURL = "https://play.google.com/store/apps/details?id=com.zombiegame";
         settings.rateURL_ios = "https://apps.apple.com/app/zombiegame";
         settings.moregamesURL = "https://play.google.com/store/apps/developer?id=zombiegame";

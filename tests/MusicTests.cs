@@ -18,8 +18,13 @@ public class MusicTests : GameTest
         Assert.True(Music.isPlaying);
         Assert.Equal(MusicManager.maxVolume, Music.volume, 3);
         Assert.Equal("helicopterStart", Sounds.lastOneShot.name);       // the helicopter's animation event
-        Run("wait 4");
+        Run("wait 1.5");
         Assert.Equal("popup_appear", Sounds.lastOneShot.name);          // the tutorial's first message
+        AudioSource typing = TutorialController.instance.messageBehaviour.message_widget.GetComponent<AudioSource>();
+        Assert.True(typing.isPlaying);                                   // its typing sound, muted with the music
+        Run("call SettingsManager ClickMusic");
+        Assert.True(typing.mute && Music.mute);
+        Run("call SettingsManager ClickMusic", "wait 2.5");
 
         GameManager.instance.OnFinishLevel(LevelResult.LOST);
         Assert.Equal("losestinger", Sounds.lastOneShot.name);
