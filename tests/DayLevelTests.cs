@@ -63,7 +63,11 @@ public class DayLevelTests : ForestTest
         Assert.NotEmpty(bunkers);
         Assert.All(bunkers, b => Assert.True(b.doorBlocks.All(d => !DoorOf(d).isOpened) && b.roofs.Count > 0 && b.roofs.All(r => r.activeSelf)));
         Assert.Contains(World.grid.Cast<Block>(), b => b.type == BlockType.WALL);
-        Assert.Contains(World.grid.Cast<Block>(), b => b.type == BlockType.BEST_PATH);
+        Block path = World.grid.Cast<Block>().First(b => b.type == BlockType.BEST_PATH);
+        MeshFilter pathMesh = path.mRenderer.GetComponent<MeshFilter>();
+        pathMesh.sharedMesh = null;
+        path.SetMesh();                                                     // the block's own call reaches its path helper
+        Assert.Same(World.pathHelper.GetBlockConnectionData(path).mesh, pathMesh.sharedMesh);
         Assert.Equal(level.coinBoxAmount + level.weapons.Count + level.lifeBoxAmount, Object.FindObjectsOfType<SurprisePickUpBehaviour>().Length);
         Assert.Equal(level.zombie_amount, ZombiesManager.instance.zombies_in_scene.Count);
 
@@ -199,6 +203,11 @@ public class DayLevelTests : ForestTest
         Assert.False(DoorOf(door).isOpened);
         Assert.NotEmpty(World.actionBlocks);
         Assert.All(World.actionBlocks, a => Assert.False(a.block.isWalkable));
+        Block free = World.actionBlocks[0].block;                         // one already walkable stays so
+        free.isWalkable = true;
+        Player.walkBehaviour.CheckPath(outside, inside);
+        Assert.True(free.isWalkable);
+        free.isWalkable = false;
 
         DoorOf(door).OnStartAction();
         Run("wait " + (DoorOf(door).openTime + 0.2f).ToString(System.Globalization.CultureInfo.InvariantCulture));

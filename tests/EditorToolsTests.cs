@@ -107,6 +107,14 @@ public class EditorToolsTests : GameTest
         Assert.Equal(immediate, Trace(answers[a]));
         Assert.True(answers.ContainsKey(b));
         Assert.Null(answers[b]);
+
+        // quit right after launch, before the worker has run: it stops within the join time (no forced abort)
+        for (int i = 0; i < 200; i++)
+        {
+            var quick = new SolutionThread<Cell>();
+            quick.launchThread(new ThreadConfig<Cell>(new Search<Cell>(cells)));
+            quick.quitThread();
+        }
     }
 
     [Fact]

@@ -126,7 +126,7 @@ public class GridZone
 
 		} while (attempt > 0 && (NearDoor(b.rowIndex, b.columnIndex) || !b.IsWalkable));
 	
-		if (attempt ==0)
+		if (NearDoor(b.rowIndex, b.columnIndex) || !b.IsWalkable)
 			return null;
 
 		return b;

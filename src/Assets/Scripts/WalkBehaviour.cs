@@ -61,6 +61,8 @@ public class WalkBehaviour : MonoBehaviour
 		//PARA CONTROLAR SI HAY QUE OBVIAR LOS ACTION BLOCKS TEMPORALMENTE
 		foreach(ActionBehaviourBase a in WorldGenerator.instance.actionBlocks)
 		{
+			if(a.block.isWalkable)
+				continue;
 			actionBlocks.Add(a);
 			a.block.isWalkable = true;
 		}

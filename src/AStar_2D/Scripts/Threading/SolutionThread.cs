@@ -31,9 +31,9 @@ namespace AStar_2D.Threading
 		public event PathCompleted onPathCompleted;
 		
 		// Variables
-		private bool running = false;
-		private bool paused = false;
-		private bool isSleeping = false;
+		private volatile bool running = false;
+		private volatile bool paused = false;
+		private volatile bool isSleeping = false;
 		
 		private short taskCounter = 0;
 		
@@ -107,6 +107,7 @@ namespace AStar_2D.Threading
 			this.workerThread.Name = "AStar_2D (Worker)";
 			
 			this.config = config;
+			this.running = true;
 			
 			// Start the Thread!
 			this.workerThread.Start();
@@ -163,8 +164,6 @@ namespace AStar_2D.Threading
 		private void threadMain()
 		{
 			// Thread Body
-			running = true;
-			
 			while(running)
 			{
 				if (paused)

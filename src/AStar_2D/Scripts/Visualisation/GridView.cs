@@ -75,7 +75,7 @@ namespace AStar_2D.Visualisation
 			IViewNode[] neighbours = new IViewNode[allowDiagonal ? 8 : 4];
 			
 			// Left Node
-			if (currentNode.X-1 > 0)
+			if (currentNode.X-1 >= 0)
 				neighbours[0] = viewReference[(int)currentNode.X-1, (int)currentNode.Y];
 			
 			// Right Node
@@ -87,14 +87,14 @@ namespace AStar_2D.Visualisation
 				neighbours[2] = viewReference[(int)currentNode.X, (int)currentNode.Y+1];
 			
 			// South Node
-			if (currentNode.Y-1 > 0)
+			if (currentNode.Y-1 >= 0)
 				neighbours[3] = viewReference[(int)currentNode.X, (int)currentNode.Y-1];
 			
 			// Only Load Diagonals if Required
 			if (allowDiagonal)
 			{
 				// North West Node
-				if (currentNode.X-1 > 0 && currentNode.Y+1 < viewReference.GetLength(1))
+				if (currentNode.X-1 >= 0 && currentNode.Y+1 < viewReference.GetLength(1))
 					neighbours[4] = viewReference[(int)currentNode.X-1, (int)currentNode.Y+1];
 				
 				// North East Node
@@ -102,11 +102,11 @@ namespace AStar_2D.Visualisation
 					neighbours[5] = viewReference[(int)currentNode.X+1, (int)currentNode.Y+1];
 				
 				// South West Node
-				if (currentNode.X-1 > 0 && currentNode.Y-1 > 0)
+				if (currentNode.X-1 >= 0 && currentNode.Y-1 >= 0)
 					neighbours[6] = viewReference[(int)currentNode.X-1, (int)currentNode.Y-1];
 				
 				// South East Node
-				if (currentNode.X+1 < viewReference.GetLength(0) && currentNode.Y-1 > 0)
+				if (currentNode.X+1 < viewReference.GetLength(0) && currentNode.Y-1 >= 0)
 					neighbours[7] = viewReference[(int)currentNode.X+1, (int)currentNode.Y-1];
 			}
 			

@@ -18,6 +18,11 @@ public class Maze : MonoBehaviour
     public int ySize = 48;
 
     [ContextMenu("Generate Maze")]
+    public int[,] GenerateMaze()
+    {
+        return GenerateMaze(xSize, ySize);
+    }
+
     public int[,] GenerateMaze(int tamX, int tamY)
     {
         int chanceToCon = 120;
@@ -217,7 +222,7 @@ public class Maze : MonoBehaviour
                                     }
                                 }
 
-                                if (grid[i, j - 1] == 0 && grid[i, j] != 10) //no es falso camino, borro el 2
+                                if (grid[i, j - 1] == 0 && grid[i, j] != 10 && f == ySize / 2 && dir == f) //no es falso camino, borro el 2
                                 {
                                     grid[i, j] = 0;
                                 }
@@ -288,7 +293,7 @@ public class Maze : MonoBehaviour
                                         } while (idc != 1);
                                     }
                                 }
-                                if (grid[i + 1, j] == 0 && grid[i, j] != 10) //no es falso camino, borro el 3
+                                if (grid[i + 1, j] == 0 && grid[i, j] != 10 && f == xSize / 2 && dir == f) //no es falso camino, borro el 3
                                 {
                                     grid[i, j] = 0;
                                 }
@@ -357,7 +362,7 @@ public class Maze : MonoBehaviour
                                     }
                                 }
 
-                                if (grid[i, j + 1] == 0 && grid[i, j] != 10) //no es falso camino, borro el 4
+                                if (grid[i, j + 1] == 0 && grid[i, j] != 10 && f == ySize / 2 && dir == f) //no es falso camino, borro el 4
                                 {
                                     grid[i, j] = 0;
                                 }
@@ -426,7 +431,7 @@ public class Maze : MonoBehaviour
                                     }
                                 }
 
-                                if (grid[i - 1, j] == 0 && grid[i, j] != 10) //no es falso camino, borro el 5
+                                if (grid[i - 1, j] == 0 && grid[i, j] != 10 && f == xSize / 2 && dir == f) //no es falso camino, borro el 5
                                 {
                                     grid[i, j] = 0;
                                 }
@@ -535,9 +540,13 @@ public class Maze : MonoBehaviour
         {
             for (int j = 1; j <= ySize; j++)
             {
-                if (grid[i, j] != 0)
+                if (grid[i, j] >= 100)
                 {
                     grid[i, j] = 1;
+                }
+                else
+                {
+                    grid[i, j] = 0;
                 }
 
             }

@@ -32,7 +32,7 @@ public class Best_Path_Block : BlockHelper
         this.gameObject.name = "PATH_BLOCK_" + b.rowIndex + "-" + b.columnIndex;
     }
 
-    public void SetMesh()
+    public override void SetMesh()
     {
         PathBlockConnection data = WorldGenerator.instance.pathHelper.GetBlockConnectionData(b);
 

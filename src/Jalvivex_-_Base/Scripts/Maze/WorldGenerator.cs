@@ -889,7 +889,7 @@ public class WorldGenerator : AStar_2D.AStar<Block>
             } while (iterations > 0 && block.type != BlockType.TERRAIN);
         } while (!block.isWalkable);
 
-        if (iterations == 0)
+        if (block.type != BlockType.TERRAIN)
         {
             return null;
         }
@@ -937,7 +937,7 @@ public class WorldGenerator : AStar_2D.AStar<Block>
         
         var secureBlocks = possiblePickUpBlocks.FindAll((b) => b.type == BlockType.BUNKER_FLOOR && ((Bunker_Floor_Block)b.bHelper).zone.data.bunkerType !=  BunkerType.Heliport
                                                                                       && !((Bunker_Floor_Block)b.bHelper).zone.NearDoor(b.rowIndex, b.columnIndex)).ToList();
-        do
+        while (extraLifeAmount > 0 || goldContainerAmount > 0 || weaponAmount > 0 || maxLevelWeaponBox > 0)
         {
             Block block = null;
 
@@ -1015,7 +1015,7 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                 boxPickUp.GetComponent<WeaponPickUpBehaviour>().SetFloorWeapon(selectedWeaponBox.useAmount, true);
                 maxLevelWeaponBox--;
             }
-        } while (extraLifeAmount > 0 || goldContainerAmount > 0 || weaponAmount > 0 || maxLevelWeaponBox > 0);
+        }
     }
 
     public void ResetTest()
