@@ -9,6 +9,10 @@ public class PlayerLevelManager : MonoBehaviour {
 
 	void Awake ()
 	{
+		if (instance != null) {
+			Destroy (gameObject);
+			return;
+		}
 		instance = this;
 		DontDestroyOnLoad (gameObject);
 	}

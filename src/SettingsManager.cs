@@ -196,16 +196,19 @@ public class SettingsManager : MonoBehaviour {
 		public void OnChangeLanguage(){
 				soundEnabled = soundEnabled;
 				musicEnabled = musicEnabled;
+				shadowsEnabled = shadowsEnabled;
 				gplayEnabled = gplayEnabled;
 		}
 
 		public void Show(){
 				AudioManager.instance.PlaySound ("window");
+				CancelInvoke ("FinishHide");
 				window.SetActive (true);
 
 				float delay = 0f;
 
 				foreach (RectTransform r in banners) {
+						r.DOKill ();
 						r.anchoredPosition = new Vector2 (-Screen.width - 100, r.anchoredPosition.y);
 				}
 
@@ -214,6 +217,7 @@ public class SettingsManager : MonoBehaviour {
 					delay += 0.06f;
 				}
 
+			backgroundImage.DOKill ();
 			backgroundImage.color = Color.clear;
 			backgroundImage.DOColor (activeColor, 0.4f).OnComplete(OnFinishShow);
 		}

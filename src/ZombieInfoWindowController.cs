@@ -40,10 +40,12 @@ public class ZombieInfoWindowController : MonoBehaviour {
 					canClose = true;
 
 					RectTransform conTrans = windowContent.GetComponent<RectTransform> ();
+					conTrans.DOKill (true);
 					conTrans.anchoredPosition = new Vector2 (0, conTrans.anchoredPosition.y);
 
 					conTrans.DOPunchScale (-Vector3.one * 0.3f, 0.15f, 2, 0.3f);
 
+					backgroundImage.DOKill ();
 					backgroundImage.color = Color.clear;
 					backgroundImage.DOColor (activeColor, 0.4f);
 					window.SetActive (true);

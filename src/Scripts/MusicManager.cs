@@ -21,6 +21,11 @@ public class MusicManager : MonoBehaviour
 
 	void Awake()
 	{
+		// The scene is loaded again: keep the manager that is already playing
+		if (instance != null) {
+			Destroy (gameObject);
+			return;
+		}
 		instance = this;
 
 		// Don't destroy between scenes

@@ -28,9 +28,11 @@ public class PlayerInfoWindowController : MonoBehaviour {
 		AudioManager.instance.PlaySound ("window");
 		canClose = true;
 
+		windowContent.GetComponent<RectTransform> ().DOKill (true);
 		windowContent.GetComponent<RectTransform> ().anchoredPosition = new Vector2 (0, windowContent.GetComponent<RectTransform> ().anchoredPosition.y);
 		windowContent.GetComponent<RectTransform> ().DOPunchScale (-Vector3.one*0.3f , 0.15f, 2, 0.3f);
 
+		backgroundImage.DOKill ();
 		backgroundImage.color = Color.clear;
 		backgroundImage.DOColor (activeColor, 0.4f);
 		window.SetActive (true);

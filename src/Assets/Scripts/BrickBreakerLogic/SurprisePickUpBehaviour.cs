@@ -38,6 +38,7 @@ public class SurprisePickUpBehaviour : ActionBehaviourBase {
 		MeshRenderer[] renderers = GetComponentsInChildren<MeshRenderer>();
 		foreach (MeshRenderer mr in renderers)
 		{
+			mr.material.DOKill();
 			mr.material = unlockedMaterial;
 		}
 		StartCoroutine("CreateStuff");

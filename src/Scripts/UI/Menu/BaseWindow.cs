@@ -26,7 +26,7 @@ public class BaseWindow : MonoBehaviour
     
     public virtual void OnShowWindow()
     {
-        menuOptionBackground.transform.DOKill();
+        menuOptionBackground.DOKill();
         menuOptionBackground.DOColor(activeColor, .3f);
         menuIcon.transform.DOKill();
         menuIcon.transform.DOLocalMoveY(35f, .15f);
@@ -58,7 +58,7 @@ public class BaseWindow : MonoBehaviour
     
     public virtual void OnHideWindow()
     {
-        menuOptionBackground.transform.DOKill();
+        menuOptionBackground.DOKill();
         menuOptionBackground.DOColor(inactiveColor, .4f);
         sectionNameLabel.gameObject.SetActive(false);
         menuIcon.transform.DOKill();

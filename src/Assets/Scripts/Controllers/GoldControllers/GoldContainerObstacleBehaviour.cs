@@ -14,8 +14,8 @@ public class GoldContainerObstacleBehaviour : ActionBehaviourBase
         CrossyController.instance.OnFinishAction(this);
         foreach (var m in GetComponentsInChildren<MeshRenderer>())
         {
-            m.material = unlockedMaterial;
             m.material.DOKill();
+            m.material = unlockedMaterial;
         }
 
         if (furniture != null)

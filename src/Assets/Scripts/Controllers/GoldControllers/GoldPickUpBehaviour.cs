@@ -13,8 +13,8 @@ public class GoldPickUpBehaviour : ActionBehaviourBase
         AudioManager.instance.PlaySound("pickup");
         foreach (var m in GetComponentsInChildren<MeshRenderer>())
         {
-            m.material = unlockedMaterial;
             m.material.DOKill();
+            m.material = unlockedMaterial;
         }
 
         var gh = UIController.instance.gold_huds.Find(zh => zh.referenceItem == gameObject);
