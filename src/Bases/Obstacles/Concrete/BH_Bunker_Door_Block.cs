@@ -24,7 +24,7 @@ public class Bunker_Door_Block : BlockHelper
         b.isWalkable = true;
     }
 
-    public void SetMesh()
+    public override void SetMesh()
     {
         PathBlockConnection conn = WorldGenerator.instance.pathHelper.GetBlockConnectionData(b);
 
