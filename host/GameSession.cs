@@ -59,6 +59,7 @@ public static class GameSession
         Block[,] grid = WorldGenerator.instance != null ? WorldGenerator.instance.grid : null;
         if (grid == null || x < 0 || z < 0 || x >= grid.GetLength(0) || z >= grid.GetLength(1)) return "no block at " + x + "," + z;
         Block b = grid[x, z];
+        if (b == null) return "no block at " + x + "," + z;
         EventTrigger trigger = b.GetComponent<EventTrigger>();
         if (trigger == null) return "block has no EventTrigger";
         if (Camera.main != null) Input.mousePosition = Camera.main.WorldToScreenPoint(b.transform.position);

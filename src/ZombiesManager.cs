@@ -169,7 +169,7 @@ public class ZombiesManager : MonoBehaviour {
 
 			foreach (Block b in finalBlocks) {
 
-					ZombieData data = zombiesSel [Random.Range (0, zombiesSel.Count - 1)];
+					ZombieData data = zombiesSel [Random.Range (0, zombiesSel.Count)];
 					zombiesSel.Remove (data);
 
 					ZombieBehaviour zombieAdded = CreateZombie (b, data);

@@ -191,6 +191,9 @@ public class ActionsCombatTests : ForestTest
         plain.OnFinishAttackPlayer(null, Player);
         Assert.Equal(life - 2, Player.life.lifePoints);
         Assert.Equal(Player.life.lifePoints, PlayerProperties.instance.lifes);
+        plain.attackForce = armoured.armor - 1;                          // weaker than the armour: no harm, no healing
+        plain.OnFinishAttackPlayer(null, Player);
+        Assert.Equal(life - 2, Player.life.lifePoints);
 
         Player.OnFinishAttackZombie(null, plain);
         Assert.Equal(Paleto.life - armoured.force, plain.life.lifePoints);

@@ -132,6 +132,21 @@ public class RescueGoldTests : LevelTest
         Assert.Equal(1, Saved.goldLevel);
     }
 
+    // A doubling video that is not watched takes nothing: the plain reward is still there to collect.
+    [Fact]
+    public void AnUnwatchedVideoLeavesThePlainRewardToCollect()
+    {
+        BootReturning(1);
+        Play("call FinishLevelManager PlayGoldLevel");
+        Gm.OnFinishLevel(LevelResult.WIN);
+        Until(() => Shown(Finish.goldBanner), 8);
+        int currency = PlayerProperties.instance.playerData.currency;
+        Run("call FinishLevelManager CollectGoldQuestDuplicatedReward", "wait 0.2",
+            "call AdsManager OnVideoFinished " + (int)VideoType.DUPLICATE_REWARD + " 0", "wait 0.5");   // the network: not watched
+        Run("call FinishLevelManager CollectGoldQuestReward");
+        Assert.Equal(currency + VariablesGlobales.goldPerLevelMultiplier, PlayerProperties.instance.playerData.currency);
+    }
+
     // The rescue banner tells what each rescued survivor improves in the base.
     [Theory]
     [InlineData(QuestType.RESCUE_FARMER, "New rescue: Farmer", "The farm gives 25% more")]

@@ -110,6 +110,25 @@ public class TutorialTests : GameTest
         AtAction(2, 3);
     }
 
+    // The blacksmith's step, run over the base's step, ends with no step running while the tutorial is still on:
+    // a day level played next takes the player's taps.
+    [Fact]
+    public void WithNoStepRunningADayLevelTakesTaps()
+    {
+        Boot();
+        Tc.tutorialPlayerData.step = 1;
+        Tc.SaveTutorialData();
+        Boot();
+        Run("wait 6", "call MenuManager OnClickPreviousWindow", "wait 2");     // the blacksmith's step
+        Continue();
+        Assert.True(Until(() => Tc.currentStep == null, 3));
+        Run("call FinishLevelManager OnStartLevel", "wait 4", "call StartLevelManager OnStartLevel");
+        Assert.True(Until(() => GameManager.instance.state == GameManager.GameState.Playing, 15));
+        Block to = WorldGenerator.instance.grid[Player.rowIndex, Player.columnIndex + 1];
+        Tap(to);
+        Assert.True(Until(() => Player == to, 3));
+    }
+
     // Back in the base from day 4 won: the unlock step points at the farm, then at a rescue, which starts one.
     [Fact]
     public void ReachingDayFiveRunsTheUnlockStepThroughTheFarmToARescue()

@@ -23,7 +23,7 @@ public class TutorialController : MonoBehaviour {
     public bool debugEnabled = false;
 
     public bool canInteract { get {
-            return (!tutorial_enabled || (tutorial_enabled && currentStep.currentAction.interactionEnabledWhileThisAction && currentStep.currentAction.working));
+            return (!tutorial_enabled || currentStep == null || (tutorial_enabled && currentStep.currentAction.interactionEnabledWhileThisAction && currentStep.currentAction.working));
         } }
 
     public TutorialManagerHolder tutorialData;
@@ -278,7 +278,7 @@ public class TutorialController : MonoBehaviour {
     }
 
     public void OnCompleteLevel () {
-        if(currentStep.currentAction.eventData.eventID == 12) {
+        if(currentStep != null && currentStep.currentAction.eventData.eventID == 12) {
             AudioManager.instance.PlaySound( "step_completed");
             currentStep.currentAction.MarkAsFinished();
         }
@@ -294,13 +294,13 @@ public class TutorialController : MonoBehaviour {
     }
 
     public void OnOpenTheHouse () {
-        if(currentStep.currentAction.eventData.eventID == 1) {
+        if(currentStep != null && currentStep.currentAction.eventData.eventID == 1) {
             currentStep.currentAction.MarkAsFinished();
         }
     }
 
     public void OnCreateADNOnTutorial (Block b) {
-        if(currentStep.currentAction.eventData.eventID == 7) {
+        if(currentStep != null && currentStep.currentAction.eventData.eventID == 7) {
             tutorialADNBlock = b;
             floorADNItem = ((Action_Block)b.bHelper).actionItem.gameObject;
             currentStep.currentAction.MarkAsFinished();
@@ -309,7 +309,7 @@ public class TutorialController : MonoBehaviour {
     }
 
     public void OnTakeFirstADN () {
-        if(currentStep.currentAction.eventData.eventID == 9) {
+        if(currentStep != null && currentStep.currentAction.eventData.eventID == 9) {
             currentStep.currentAction.MarkAsFinished();
         }
     }
@@ -317,13 +317,13 @@ public class TutorialController : MonoBehaviour {
     public void OnPlayerReachBlock (Block b) {
         //If is the last block
         if(b.rowIndex == 5 && b.columnIndex == 21) {
-            if (currentStep.currentAction.eventData.eventID == 10) {
+            if (currentStep != null && currentStep.currentAction.eventData.eventID == 10) {
                 AudioManager.instance.PlaySound( "step_completed");
                 currentStep.currentAction.MarkAsFinished();
                 CrossyController.instance.OnForceFinishPath(ForcePathType.None);
             }
         } else if(b.columnIndex >= 11) {
-            if (currentStep.currentAction.eventData.eventID == 0) {
+            if (currentStep != null && currentStep.currentAction.eventData.eventID == 0) {
                 AudioManager.instance.PlaySound( "step_completed");
                 currentStep.currentAction.MarkAsFinished();
                 if(tutorialPlayerData.checkpoint == 0) {
@@ -334,19 +334,19 @@ public class TutorialController : MonoBehaviour {
     }
 
     public void OnClickTakeBox () {
-        if (currentStep.currentAction.eventData.eventID == 2) {
+        if (currentStep != null && currentStep.currentAction.eventData.eventID == 2) {
             currentStep.currentAction.MarkAsFinished();
         }
     }
 
     public void OnClickTakeWeapon () {
-        if (currentStep.currentAction.eventData.eventID == 3) {
+        if (currentStep != null && currentStep.currentAction.eventData.eventID == 3) {
             currentStep.currentAction.MarkAsFinished();
         }
     }
 
     public void OnClickTakeADN () {
-        if (currentStep.currentAction.eventData.eventID == 8) {
+        if (currentStep != null && currentStep.currentAction.eventData.eventID == 8) {
             currentStep.currentAction.MarkAsFinished();
         }
     }

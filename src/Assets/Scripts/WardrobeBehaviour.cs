@@ -8,8 +8,8 @@ public class WardrobeBehaviour : FurnitureBehaviour
 
 	void OnEnable()
 	{
-		leftDoor.transform.eulerAngles = new Vector3(0,0,0);
-		rightDoor.transform.eulerAngles = new Vector3(0,0,0);
+		leftDoor.transform.localEulerAngles = new Vector3(0,0,0);
+		rightDoor.transform.localEulerAngles = new Vector3(0,0,0);
 	}
 
 	public override void OnOpenFurniture()

@@ -168,8 +168,6 @@ public class FinishLevelManager : MonoBehaviour {
             return;
         }
 
-        rewardTaken = true;
-
         if (AdsManager.instance.IsAdReady())
         {
             AdsManager.instance.ShowVideo(VideoType.DUPLICATE_REWARD);
@@ -178,6 +176,13 @@ public class FinishLevelManager : MonoBehaviour {
 
     public void OnVideoForDuplicateWatched()
     {
+        if (rewardTaken)
+        {
+            return;
+        }
+
+        rewardTaken = true;
+
         PlayerProperties.instance.OnAddCurrency(goldAmountToWin * 2);
         UIController.instance.OnTakeGoldInFarm(duplicateAmountLabel.transform.position, goldAmountToWin * 2);
 
@@ -400,7 +405,7 @@ public class FinishLevelManager : MonoBehaviour {
 
         background.DOColor(backgroundLoseColor, 0.5f);
 
-        completedText.GetComponent<RectTransform>().DOAnchorPosY(800, 0.5f);
+        failedText.GetComponent<RectTransform>().DOAnchorPosY(800, 0.5f);
 
         yield return new WaitForSeconds(0.7f);
 

@@ -61,7 +61,7 @@ public class PlayerWeapon {
 		var node = new JSONClass();
 		node["id"] = id.ToString();
 		node["useAmount"] = useAmount.ToString();
-		node["endtime"] = endRechargeTime.ToString();
+		node["endtime"] = endRechargeTime.ToString("o");
 		node["bought"] = bought.ToString();
 		node["new"] = isNew.ToString();
 		return node;
@@ -106,7 +106,7 @@ public class FarmData {
 
 	public JSONNode ToJSON() {
 		var node = new JSONClass();
-		node["endtime"] = lastTakenDateTime.ToString();
+		node["endtime"] = lastTakenDateTime.ToString("o");
 		node["chicken_level"] = chickenLevel.ToString();
 		node["waterhole_level"] = waterHoleLevel.ToString();
 		node["orchard_level"] = orchardLevel.ToString();

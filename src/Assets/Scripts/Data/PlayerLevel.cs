@@ -55,7 +55,7 @@ public class PlayerLevel {
 		node["blacksmith"] = rescueBlacksmithLevel.ToString();
 		node["farmer"] = rescueFarmerLevel.ToString();
 		node["scientist"] = rescueScientistLevel.ToString();
-		node["unlocktime"] = unlockLevelDateTime.ToString();
+		node["unlocktime"] = unlockLevelDateTime.ToString("o");
 		return node;
 	}
 }

@@ -285,7 +285,7 @@ public class StartLevelManager : BaseWindow
 		ShowHelicopterAnimation(true);
 		if (PlayerProperties.instance.startSelectedWeapon != null) {
 			PlayerWeapon pw = PlayerProperties.instance.GetPlayerWeaponData(PlayerProperties.instance.startSelectedWeapon.weaponID);
-			pw.endRechargeTime = System.DateTime.Now + new TimeSpan(0, 0, PlayerProperties.instance.startSelectedWeapon.rechargeTime - GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel]);
+			pw.endRechargeTime = UnbiasedTime.Instance.Now() + new TimeSpan(0, 0, PlayerProperties.instance.startSelectedWeapon.rechargeTime - GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel]);
 			PlayerProperties.instance.SavePlayerData();
 		}
 	}

@@ -238,7 +238,7 @@ public class ZombieBehaviour : CharacterBehaviour
                                     {
                                         if (ZombiesManager.instance.zombies_for_quest.Contains(this))
                                         {
-                                            if (TutorialController.instance.currentStep.group._currentAction == 7)
+                                            if (TutorialController.instance.currentStep != null && TutorialController.instance.currentStep.group._currentAction == 7)
                                             {
                                                 GameManager.instance.OnFinishLevel(LevelResult.LOST);
                                             }

@@ -1138,7 +1138,7 @@ public class CrossyController : CharacterBehaviour
     {
         if (mState == CharacterState.Finished || mState == CharacterState.Dead) return;
         
-        var dmg = force - (selectedWeapon.armor);
+        var dmg = Mathf.Max(force - (selectedWeapon.armor), 0);
 
         var g = Instantiate(UIController.instance.armorTxt_prefab, UIController.instance.mainPanel);
         var pos = mTrans.position +  new Vector3(0,2,0);
