@@ -113,7 +113,7 @@ public class EditorToolsTests : GameTest
         {
             var quick = new SolutionThread<Cell>();
             quick.launchThread(new ThreadConfig<Cell>(new Search<Cell>(cells)));
-            quick.quitThread();
+            Assert.Null(Record.Exception(() => quick.quitThread()));
         }
     }
 
