@@ -1109,21 +1109,21 @@ public class WorldGenerator : AStar_2D.AStar<Block>
             PoolData r = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(b.minX + 
                                                     UnityEngine.Random.Range(1, 3), (1.75f), b.minZ + UnityEngine.Random.Range(1, 3)), 
                 Quaternion.identity);
-            r.GetComponent<MeshFilter>().sharedMesh = ((BunkerData) b.data).details[0];
+            r.GetComponent<MeshFilter>().sharedMesh = b.data.details[0];
             b.roofs.Add(r.gameObject);                  
         }else if (data.bunkerType == BunkerType.Heliport)
         {
             PoolData r = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3((-0.5f+ b.minX) + (b.width/2f), (1.55f), (-0.5f + b.minZ) + (b.height/2f)), 
                 Quaternion.identity);
-            r.GetComponent<MeshFilter>().sharedMesh = ((BunkerData) b.data).details[0];
+            r.GetComponent<MeshFilter>().sharedMesh = b.data.details[0];
             b.roofs.Add(r.gameObject);                        
         }
-        else if (((BunkerData)data).bunkerType != BunkerType.Heliport)
+        else if (data.bunkerType != BunkerType.Heliport)
         {
             PoolData r = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(b.minX + 
                                                     UnityEngine.Random.Range(1, 2), 2.25f, b.minZ + UnityEngine.Random.Range(.5f, 1f)), 
                 Quaternion.identity);
-            r.GetComponent<MeshFilter>().sharedMesh = ((BunkerData) b.data).details[0];
+            r.GetComponent<MeshFilter>().sharedMesh = b.data.details[0];
             b.roofs.Add(r.gameObject);
         }
 
@@ -1155,12 +1155,12 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                     }
                 }else if (data.bunkerType == BunkerType.Store || data.bunkerType == BunkerType.Heliport)
                 {
-                    BunkerType bType = (BunkerType) data.bunkerType;    
+                    BunkerType bType = data.bunkerType;    
                     if (b.InsideZone(x,z,false))
                     {
                         //inner floor
                         var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z),Quaternion.identity);
-                        r0.GetComponent<MeshFilter>().sharedMesh = ( ( BunkerData ) b.data ).roofs[0].roof;
+                        r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[0].roof;
                         b.roofs.Add(r0.gameObject);
                     }else if(b.minX == x && b.minZ != z && b.maxZ != z)
                     {
@@ -1472,7 +1472,7 @@ public class WorldGenerator : AStar_2D.AStar<Block>
         {
             foreach (GameObject obs in b.obstacle_instances)
             {
-                if ((bool) obs.GetComponent<GoldContainerObstacleBehaviour>())
+                if (obs.GetComponent<GoldContainerObstacleBehaviour>())
                 {
                     totalGoldPickUpsAmount += 1;
                 }
@@ -1491,7 +1491,7 @@ public class WorldGenerator : AStar_2D.AStar<Block>
             go.GetComponent<MeshFilter>().sharedMesh = obstacleData.randomMesh;
         }
 
-        if (obstacleData.containsGold && ( bool ) go.GetComponent<ActionBehaviourBase>())
+        if (obstacleData.containsGold && go.GetComponent<ActionBehaviourBase>())
         {
             if (GameManager.instance.currentLvlType != QuestType.COLLECT_GOLD)
             {
