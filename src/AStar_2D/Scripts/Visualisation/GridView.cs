@@ -76,38 +76,38 @@ namespace AStar_2D.Visualisation
 			
 			// Left Node
 			if (currentNode.X-1 >= 0)
-				neighbours[0] = viewReference[(int)currentNode.X-1, (int)currentNode.Y];
+				neighbours[0] = viewReference[currentNode.X-1, currentNode.Y];
 			
 			// Right Node
 			if (currentNode.X+1 < viewReference.GetLength(0))
-				neighbours[1] = viewReference[(int)currentNode.X+1, (int)currentNode.Y];
+				neighbours[1] = viewReference[currentNode.X+1, currentNode.Y];
 			
 			// North Node
 			if (currentNode.Y+1 < viewReference.GetLength(1))
-				neighbours[2] = viewReference[(int)currentNode.X, (int)currentNode.Y+1];
+				neighbours[2] = viewReference[currentNode.X, currentNode.Y+1];
 			
 			// South Node
 			if (currentNode.Y-1 >= 0)
-				neighbours[3] = viewReference[(int)currentNode.X, (int)currentNode.Y-1];
+				neighbours[3] = viewReference[currentNode.X, currentNode.Y-1];
 			
 			// Only Load Diagonals if Required
 			if (allowDiagonal)
 			{
 				// North West Node
 				if (currentNode.X-1 >= 0 && currentNode.Y+1 < viewReference.GetLength(1))
-					neighbours[4] = viewReference[(int)currentNode.X-1, (int)currentNode.Y+1];
+					neighbours[4] = viewReference[currentNode.X-1, currentNode.Y+1];
 				
 				// North East Node
 				if (currentNode.X+1 < viewReference.GetLength(0) && currentNode.Y+1 < viewReference.GetLength(1))
-					neighbours[5] = viewReference[(int)currentNode.X+1, (int)currentNode.Y+1];
+					neighbours[5] = viewReference[currentNode.X+1, currentNode.Y+1];
 				
 				// South West Node
 				if (currentNode.X-1 >= 0 && currentNode.Y-1 >= 0)
-					neighbours[6] = viewReference[(int)currentNode.X-1, (int)currentNode.Y-1];
+					neighbours[6] = viewReference[currentNode.X-1, currentNode.Y-1];
 				
 				// South East Node
 				if (currentNode.X+1 < viewReference.GetLength(0) && currentNode.Y-1 >= 0)
-					neighbours[7] = viewReference[(int)currentNode.X+1, (int)currentNode.Y-1];
+					neighbours[7] = viewReference[currentNode.X+1, currentNode.Y-1];
 			}
 			
 			// Return Value
