@@ -94,9 +94,7 @@ public class SurvivorManager : MonoBehaviour
             
             Block b = floors[UnityEngine.Random.Range(0, floors.Count)];
             
-            var survivorBehaviour = CreateSurvivor(b);
-            
-            current_survivor = survivorBehaviour;
+            current_survivor = CreateSurvivor(b);
         }
     }
 

@@ -31,13 +31,11 @@ public static class MathUtilities
     public static ObstaclePriority GetObstaclePriority()
     {
         int[] probs = { 70, 25, 5 };
-        int ret = Choose(probs);
-        return (ObstaclePriority)ret;
+        return (ObstaclePriority)Choose(probs);
     }
     public static ObstaclePriority GetDetailPriority()
     {
         int[] probs = { 70, 25, 5 };
-        int ret = Choose(probs);
-        return (ObstaclePriority)ret;
+        return (ObstaclePriority)Choose(probs);
     }
 }
