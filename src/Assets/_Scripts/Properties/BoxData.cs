@@ -32,9 +32,9 @@ public class BoxData : ScriptableObject
 
     public int AmountForLevel(int l, int lSize)
     {
-        PriorityByLevelSize isBoss = dropPriorities[lSize];
+        PriorityByLevelSize sizePriorities = dropPriorities[lSize];
 
-        foreach (PriorityByMinMax p in isBoss.priorities)
+        foreach (PriorityByMinMax p in sizePriorities.priorities)
         {
             if (p.Contains(l))
             {
