@@ -1336,11 +1336,11 @@ public class WorldGenerator : AStar_2D.AStar<Block>
         List<GridZone> bunkers = zones.FindAll((z) => z.type == ZoneType.Bunker && (((BunkerZone)z).data.bunkerType != BunkerType.Heliport));
         foreach (GridZone b in bunkers)
         {
-            int i = UnityEngine.Random.Range(20, 35);
+            int fillTarget = UnityEngine.Random.Range(20, 35);
 
             if (GameManager.instance.currentLvlType == QuestType.COLLECT_GOLD)
             {
-                i = UnityEngine.Random.Range(30, 40);
+                fillTarget = UnityEngine.Random.Range(30, 40);
             }
             
             bool objAvailable = true;
@@ -1403,23 +1403,23 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                     }
                 }
 
-                BunkerPosition obstacleBlocks = null;
+                BunkerPosition obstaclePosition = null;
                 if (obstacleData != null)
                 {
-                    obstacleBlocks = b.GetRandomPositionAvailable(obstacleData);
+                    obstaclePosition = b.GetRandomPositionAvailable(obstacleData);
                 }
 
                 if (obstacleData != null)
                 {
-                    if (obstacleBlocks != null)
+                    if (obstaclePosition != null)
                     {
                         //Check if route is enabled if obstacle is puted anyway
-                        foreach (Block block in obstacleBlocks.blocks)
+                        foreach (Block block in obstaclePosition.blocks)
                         {
                             block.isWalkable = false;
                         }
-                        bool    availableWithObstacle = b.CheckPathForBunker(obstacleBlocks);
-                        foreach (Block block in obstacleBlocks.blocks)
+                        bool    availableWithObstacle = b.CheckPathForBunker(obstaclePosition);
+                        foreach (Block block in obstaclePosition.blocks)
                         {
                             block.isWalkable = true;
                         }
@@ -1440,8 +1440,8 @@ public class WorldGenerator : AStar_2D.AStar<Block>
 
                             if (availableWithObstacle)
                             {
-                                GameObject go = GenerateBunkerObstacle(obstacleData, obstacleBlocks);
-                                b.OnCreatedObstacle(go, obstacleBlocks, obstacleData);
+                                GameObject go = GenerateBunkerObstacle(obstacleData, obstaclePosition);
+                                b.OnCreatedObstacle(go, obstaclePosition, obstacleData);
                                 UpdateGoldAmount();
                             }
                         }
@@ -1449,7 +1449,7 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                 }
 
                 tries--;
-            } while (tries > 0 && b.filledAmount < i);
+            } while (tries > 0 && b.filledAmount < fillTarget);
 
             Debug.Log("Iterations needed = " + (50 - tries));
             
