@@ -125,13 +125,13 @@ public class Block : MonoBehaviour, INode, IViewNode
         {
             if (WorldGenerator.testingReachability)
             {
-                bool isOpenedDoorBlockType = type == BlockType.ACTION || type == BlockType.BEST_PATH || type == BlockType.TERRAIN
+                bool isPassableType = type == BlockType.ACTION || type == BlockType.BEST_PATH || type == BlockType.TERRAIN
                                              || type == BlockType.BUNKER_FLOOR ||
                                              (type == BlockType.BUNKER_DOOR && ((Bunker_Door_Block)bHelper).door != null &&
                                               ((Bunker_Door_Block)bHelper).door.isOpened);
                 
 
-                if (isOpenedDoorBlockType)
+                if (isPassableType)
                 {
                     return true;
                 }
