@@ -801,11 +801,11 @@ public class WorldGenerator : AStar_2D.AStar<Block>
 
     public void GenerateDetails()
     {
-        for (int z = 0; z < _rowSize; z++)
+        for (int x = 0; x < _rowSize; x++)
         {
-            for (int x = 0; x < _columnSize; x++)
+            for (int z = 0; z < _columnSize; z++)
             {
-                Block block = grid[z, x];
+                Block block = grid[x, z];
                 if (block.type == BlockType.TERRAIN)
                 {
                     
