@@ -461,24 +461,24 @@ public class UIController : MonoBehaviour
                 if (selectedTarget != null && selectedTarget.referenceItem != null)
                 {
                     //Move the hud attached to where the user "tapped"
-                    Vector3 worldPos5 = selectedTarget.referenceItem.transform.position + (Vector3.up * selectedTarget.height);
-                    Vector3 viewPos5 = Camera.main.WorldToViewportPoint(worldPos5);
+                    Vector3 worldPos = selectedTarget.referenceItem.transform.position + (Vector3.up * selectedTarget.height);
+                    Vector3 viewPos = Camera.main.WorldToViewportPoint(worldPos);
 
-                    bool visible5 = viewPos5.y >= 0.05f && viewPos5.y <= 0.95f && viewPos5.x > 0.05f && viewPos5.x < 0.95f;
-                    if (visible5 == false && selectedTarget.visible == true)
+                    bool visible = viewPos.y >= 0.05f && viewPos.y <= 0.95f && viewPos.x > 0.05f && viewPos.x < 0.95f;
+                    if (visible == false && selectedTarget.visible == true)
                     {
                         selectedTarget.hud.SetActive(false);
                     }
-                    else if (visible5 == true && selectedTarget.visible == false)
+                    else if (visible == true && selectedTarget.visible == false)
                     {
                         selectedTarget.hud.SetActive(true);
                     }
-                    selectedTarget.visible = visible5;
+                    selectedTarget.visible = visible;
 
-                    Vector3 worldPos6 = uiCamera.ViewportToWorldPoint(viewPos5);
-                    worldPos6.z = canvas.transform.position.z;
+                    Vector3 hudPos = uiCamera.ViewportToWorldPoint(viewPos);
+                    hudPos.z = canvas.transform.position.z;
 
-                    selectedTarget.hud.transform.position = worldPos6;
+                    selectedTarget.hud.transform.position = hudPos;
                 }
 
 
@@ -517,10 +517,10 @@ public class UIController : MonoBehaviour
                         viewPos.y = Mathf.Clamp(viewPos.y, 0.05f, 0.95f);
                         viewPos.x = Mathf.Clamp(viewPos.x, 0.05f, 0.95f);
                         //  Map to parent space
-                        Vector3 worldPos2 = uiCamera.ViewportToWorldPoint(viewPos);
-                        worldPos2.z = canvas.transform.position.z;
+                        Vector3 hudPos = uiCamera.ViewportToWorldPoint(viewPos);
+                        hudPos.z = canvas.transform.position.z;
 
-                        zHUD.hud.transform.position = worldPos2;
+                        zHUD.hud.transform.position = hudPos;
                     }
                 }
 
@@ -533,62 +533,62 @@ public class UIController : MonoBehaviour
                     else
                     {
                         //  Output t is in the range [0, 1]        
-                        Vector3 worldPos3 = survivor_hud.referenceItem.transform.position + (Vector3.up * survivor_hud.height);
-                        Vector3 viewPos3 = Camera.main.WorldToViewportPoint(worldPos3);
+                        Vector3 worldPos = survivor_hud.referenceItem.transform.position + (Vector3.up * survivor_hud.height);
+                        Vector3 viewPos = Camera.main.WorldToViewportPoint(worldPos);
 
-                        bool visible3 = viewPos3.y >= 0.05f && viewPos3.y <= 0.95f && viewPos3.x > 0.05f && viewPos3.x < 0.95f;
-                        if (visible3 == false && survivor_hud.visible == true)
+                        bool visible = viewPos.y >= 0.05f && viewPos.y <= 0.95f && viewPos.x > 0.05f && viewPos.x < 0.95f;
+                        if (visible == false && survivor_hud.visible == true)
                         {
-                            if (viewPos3.y > 0.9f)
+                            if (viewPos.y > 0.9f)
                             {
                                 survivor_hud.hud.SetActive(false);
-                                survivor_hud.visible = visible3;
+                                survivor_hud.visible = visible;
                             }
                         }
-                        else if (visible3 == true && survivor_hud.visible == false && survivor_hud.withPlayer == false)
+                        else if (visible == true && survivor_hud.visible == false && survivor_hud.withPlayer == false)
                         {
                             survivor_hud.hud.SetActive(true);
-                            survivor_hud.visible = visible3;
+                            survivor_hud.visible = visible;
                         }
 
-                        viewPos3.y = Mathf.Clamp(viewPos3.y, 0.05f, 0.95f);
-                        viewPos3.x = Mathf.Clamp(viewPos3.x, 0.05f, 0.95f);
+                        viewPos.y = Mathf.Clamp(viewPos.y, 0.05f, 0.95f);
+                        viewPos.x = Mathf.Clamp(viewPos.x, 0.05f, 0.95f);
                         //  Map to parent space
-                        Vector3 worldPos4 = uiCamera.ViewportToWorldPoint(viewPos3);
-                        worldPos4.z = canvas.transform.position.z;
+                        Vector3 hudPos = uiCamera.ViewportToWorldPoint(viewPos);
+                        hudPos.z = canvas.transform.position.z;
 
-                        survivor_hud.hud.transform.position = worldPos4;
+                        survivor_hud.hud.transform.position = hudPos;
                     }
                 }
 
-                foreach (GoldHUD zHUD2 in gold_huds)
+                foreach (GoldHUD gHUD in gold_huds)
                 {
                     //  Output t is in the range [0, 1]        
-                    Vector3 worldPos8 = zHUD2.referenceItem.transform.position + (Vector3.up * zHUD2.height);
-                    Vector3 viewPos8 = Camera.main.WorldToViewportPoint(worldPos8);
+                    Vector3 worldPos = gHUD.referenceItem.transform.position + (Vector3.up * gHUD.height);
+                    Vector3 viewPos = Camera.main.WorldToViewportPoint(worldPos);
 
-                    bool visible8 = viewPos8.y >= 0.05f && viewPos8.y <= 0.9f && viewPos8.x > 0.05f && viewPos8.x < 0.95f;
-                    if (visible8 == false && zHUD2.visible == true)
+                    bool visible = viewPos.y >= 0.05f && viewPos.y <= 0.9f && viewPos.x > 0.05f && viewPos.x < 0.95f;
+                    if (visible == false && gHUD.visible == true)
                     {
-                        if (viewPos8.y > 0.9f)
+                        if (viewPos.y > 0.9f)
                         {
-                            zHUD2.hud.SetActive(false);
-                            zHUD2.visible = visible8;
+                            gHUD.hud.SetActive(false);
+                            gHUD.visible = visible;
                         }
                     }
-                    else if (visible8 == true && zHUD2.visible == false)
+                    else if (visible == true && gHUD.visible == false)
                     {
-                        zHUD2.hud.SetActive(true);
-                        zHUD2.visible = visible8;
+                        gHUD.hud.SetActive(true);
+                        gHUD.visible = visible;
                     }
 
-                    viewPos8.y = Mathf.Clamp(viewPos8.y, 0.05f, 0.95f);
-                    viewPos8.x = Mathf.Clamp(viewPos8.x, 0.05f, 0.95f);
+                    viewPos.y = Mathf.Clamp(viewPos.y, 0.05f, 0.95f);
+                    viewPos.x = Mathf.Clamp(viewPos.x, 0.05f, 0.95f);
                     //  Map to parent space
-                    Vector3 worldPos9 = uiCamera.ViewportToWorldPoint(viewPos8);
-                    worldPos9.z = canvas.transform.position.z;
+                    Vector3 hudPos = uiCamera.ViewportToWorldPoint(viewPos);
+                    hudPos.z = canvas.transform.position.z;
 
-                    zHUD2.hud.transform.position = worldPos9;
+                    gHUD.hud.transform.position = hudPos;
                 }
             }
             yield return null;
