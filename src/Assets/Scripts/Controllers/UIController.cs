@@ -171,20 +171,17 @@ public class UIController : MonoBehaviour
 
     public GameObject CreateUseAmountUI()
     {
-        GameObject prefab = Instantiate(leftWeaponUseAmount_ui_prefab);
-        return prefab;
+        return Instantiate(leftWeaponUseAmount_ui_prefab);
     }
 
     public Slider CreateSliderForAction()
     {
-        Slider s = Instantiate(loadingBarPrefab, widgetsPanel).GetComponent<Slider>();
-        return s;
+        return Instantiate(loadingBarPrefab, widgetsPanel).GetComponent<Slider>();
     }
 
     public GameObject CreateAreaCanvas()
     {
-        GameObject prefab = Instantiate(area_canvas_prefab);
-        return prefab;
+        return Instantiate(area_canvas_prefab);
     }
 
     public void UpdateBulletsUI(int currentBullets)
