@@ -153,8 +153,8 @@ public class UIController : MonoBehaviour
 
     public void CreateHeartForCharacter(CharacterBehaviour character)
     {
-        GameObject prefab = Instantiate(heartPrefab, widgetsPanel);
-        LifeWidgetBehaviour widget = prefab.GetComponent<LifeWidgetBehaviour>();
+        GameObject heart = Instantiate(heartPrefab, widgetsPanel);
+        LifeWidgetBehaviour widget = heart.GetComponent<LifeWidgetBehaviour>();
 
         widget.Initialize(character, true);
 
@@ -284,11 +284,11 @@ public class UIController : MonoBehaviour
 
     public void OnCreateGoldHUDs()
     {
-        foreach(GridZone block in WorldGenerator.instance.zones)
+        foreach(GridZone zone in WorldGenerator.instance.zones)
         {
-            if(block.type == ZoneType.Bunker)
+            if(zone.type == ZoneType.Bunker)
             {
-                foreach(GameObject obj in ((BunkerZone)block).obstacle_instances)
+                foreach(GameObject obj in ((BunkerZone)zone).obstacle_instances)
                 {
                     if (obj.GetComponent<GoldContainerObstacleBehaviour>())
                     {
@@ -664,8 +664,8 @@ public class UIController : MonoBehaviour
         }
         else if (selectedTarget == null)
         { 
-            GameObject tar_prefab = Instantiate(target_hud_prefab, overUIPanel);
-            selectedTarget = new TargetSelectedHUD(target, tar_prefab);
+            GameObject hud = Instantiate(target_hud_prefab, overUIPanel);
+            selectedTarget = new TargetSelectedHUD(target, hud);
         }
     }
 
@@ -751,15 +751,15 @@ public class UIController : MonoBehaviour
         ui.GetComponent<PickUp_UI_Behaviour>().Initialize(worldPosition, PickUpType.Weapon, useAmount);
     }
 
-    public IEnumerator UpdateExp(int a, int b, int ta, float time)
+    public IEnumerator UpdateExp(int fromExp, int toExp, int totalExp, float time)
     {
         float timer = 0;
         float duration = time;
         while (timer / time < 1)
         {
             timer += Time.deltaTime;
-            int lerpedExp = Mathf.RoundToInt(Mathf.Lerp(a, b, (timer / duration)));
-            expAmountTxt.text = lerpedExp.ToString() + "/" + ta.ToString();
+            int lerpedExp = Mathf.RoundToInt(Mathf.Lerp(fromExp, toExp, (timer / duration)));
+            expAmountTxt.text = lerpedExp.ToString() + "/" + totalExp.ToString();
             yield return null;
         }
     }
