@@ -218,11 +218,11 @@ public class ZombieBehaviour : CharacterBehaviour
                         new AStar_2D.Index(target.currentBlock.rowIndex, target.currentBlock.columnIndex));
                     WorldGenerator.testingReachability = false;
                     
-                    GridZone cZone = GridUtilities.GetBunkerForBlock(currentBlock);
-                    GridZone zZone = GridUtilities.GetBunkerForBlock(target.currentBlock);
+                    GridZone zombieZone = GridUtilities.GetBunkerForBlock(currentBlock);
+                    GridZone playerZone = GridUtilities.GetBunkerForBlock(target.currentBlock);
                     
-                    bool notSameZoneButZoneOpened = (!inSameZone && cZone != null && cZone.type == ZoneType.Bunker &&((BunkerZone) cZone).isOpened) ||
-                                                    (!inSameZone && zZone != null && zZone.type == ZoneType.Bunker && ((BunkerZone) zZone).isOpened);
+                    bool notSameZoneButZoneOpened = (!inSameZone && zombieZone != null && zombieZone.type == ZoneType.Bunker &&((BunkerZone) zombieZone).isOpened) ||
+                                                    (!inSameZone && playerZone != null && playerZone.type == ZoneType.Bunker && ((BunkerZone) playerZone).isOpened);
 
                     bool pathAvailable = pathToTarget != null && blockAmountToPlayerDistance >= pathToTarget.Count - 3;
                             
@@ -421,8 +421,8 @@ public class ZombieBehaviour : CharacterBehaviour
     {
         currentBlock.SetCharacter(null);
         List<Block> avaliableBlocks = new List<Block>();
-        int playerX = currentBlock.rowIndex;
-        int playerZ = currentBlock.columnIndex;
+        int zombieX = currentBlock.rowIndex;
+        int zombieZ = currentBlock.columnIndex;
 
         if (zombieData.attackDistance <= 1)
         {
@@ -482,12 +482,12 @@ public class ZombieBehaviour : CharacterBehaviour
         {
             avaliableBlocks.Sort((x1, x2) =>
             {
-                int x1_player_distance = Mathf.Abs(x1.rowIndex - playerX) + Mathf.Abs(x1.columnIndex - playerZ);
-                int x2_player_distance = Mathf.Abs(x2.rowIndex - playerX) + Mathf.Abs(x2.columnIndex - playerZ);
+                int x1_zombie_distance = Mathf.Abs(x1.rowIndex - zombieX) + Mathf.Abs(x1.columnIndex - zombieZ);
+                int x2_zombie_distance = Mathf.Abs(x2.rowIndex - zombieX) + Mathf.Abs(x2.columnIndex - zombieZ);
 
-                if (x1_player_distance > x2_player_distance)
+                if (x1_zombie_distance > x2_zombie_distance)
                     return 1;
-                else if (x2_player_distance > x1_player_distance)
+                else if (x2_zombie_distance > x1_zombie_distance)
                     return -1;
                 return 0;
             });
