@@ -68,7 +68,6 @@ public class ZombieBehaviour : CharacterBehaviour
         attackDistance = zombieData.attackDistance;
         attackRate = zombieData.attackSpeed;
         seePlayerDistance = zombieData.seeDistance;
-        attackRate = attackRate;
 
         UIController.instance.CreateHeartForCharacter(this);
 
@@ -701,7 +700,6 @@ public class ZombieBehaviour : CharacterBehaviour
     public override void OnTargetBlockFound(TargetDataBase targetData, Block b, bool sameBlock)
     {
         base.OnTargetBlockFound(targetData, b, sameBlock);
-        TargetDataBase lastTargetData = currentTarget;
         bool finded = walkBehaviour.OnGoToBlock(b);
 
         if (finded)
