@@ -21,7 +21,7 @@ public class GoldContainer : MonoBehaviour {
             GoldPickUpBehaviour gpub = ((Action_Block)b.bHelper).actionItem.GetComponent<GoldPickUpBehaviour>();
             gpub.goldAmount += 1;
             Destroy(gold_pickup_instance);
-            GoldHUD gHUD = UIController.instance.gold_huds.Find((GoldHUD zh) => zh.referenceItem == this.gameObject);
+            GoldHUD gHUD = UIController.instance.gold_huds.Find((GoldHUD h) => h.referenceItem == this.gameObject);
             if (gHUD != null) {
                 Destroy(gHUD.hud);
                 UIController.instance.gold_huds.Remove(gHUD);
@@ -32,13 +32,13 @@ public class GoldContainer : MonoBehaviour {
             gold_pickup_instance.GetComponent<GoldPickUpBehaviour>().Initialize(b);
             gold_pickup_instance.transform.position = b.walkPosition + Vector3.up * 0.15f;
 
-            GoldHUD gHUD = UIController.instance.gold_huds.Find((GoldHUD zh) => zh.referenceItem == this.gameObject);
+            GoldHUD gHUD = UIController.instance.gold_huds.Find((GoldHUD h) => h.referenceItem == this.gameObject);
             if (gHUD != null) {
                 gHUD.referenceItem = gold_pickup_instance;
                 gHUD.ConfigInput(b);
             }
         } else {
-            GoldHUD gHUD = UIController.instance.gold_huds.Find((GoldHUD zh) => zh.referenceItem == this.gameObject);
+            GoldHUD gHUD = UIController.instance.gold_huds.Find((GoldHUD h) => h.referenceItem == this.gameObject);
             if (gHUD != null) {
                 Destroy(gHUD.hud);
                 UIController.instance.gold_huds.Remove(gHUD);

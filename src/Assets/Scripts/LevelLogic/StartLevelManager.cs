@@ -290,10 +290,10 @@ public class StartLevelManager : BaseWindow
 		}
 	}
 
-	public void ShowHelicopterAnimation(bool type)
+	public void ShowHelicopterAnimation(bool arrive)
 	{
 		helicopterParent.gameObject.SetActive(true);
-		if (type)
+		if (arrive)
 		{
 			StartCoroutine("HideClouds");
 			if(GameManager.instance.worldType == WorldType.BASE)

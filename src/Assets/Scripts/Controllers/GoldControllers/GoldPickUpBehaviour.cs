@@ -7,9 +7,9 @@ public class GoldPickUpBehaviour : ActionBehaviourBase
     public override void OnFinishAction()
     {
         base.OnFinishAction();
-        var PO = transform.position;
+        var pos = transform.position;
         GameManager.instance.OnTakeGold(goldAmount);
-        UIController.instance.OnTakeGold(PO, goldAmount);
+        UIController.instance.OnTakeGold(pos, goldAmount);
         AudioManager.instance.PlaySound("pickup");
         foreach (var m in GetComponentsInChildren<MeshRenderer>())
         {
@@ -17,7 +17,7 @@ public class GoldPickUpBehaviour : ActionBehaviourBase
             m.material = unlockedMaterial;
         }
 
-        var gh = UIController.instance.gold_huds.Find(zh => zh.referenceItem == gameObject);
+        var gh = UIController.instance.gold_huds.Find(h => h.referenceItem == gameObject);
         if (gh != null)
         {
             Destroy(gh.hud);
