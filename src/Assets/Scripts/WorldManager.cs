@@ -19,9 +19,7 @@ public class WorldManager : MonoBehaviour {
 
 	public GameObject CreateObstacle(int id, Block block)
 	{
-		BunkerObstacleData otd = GetObstacleByID (id);
-
-		return CreateObstacle (otd, block);
+		return CreateObstacle (GetObstacleByID (id), block);
 	}
 
 	public GameObject CreateObstacle(BunkerObstacleData data, Block block)
@@ -51,9 +49,7 @@ public class WorldManager : MonoBehaviour {
 		ObstaclePriority p = MathUtilities.GetObstaclePriority ();
 		List<BunkerObstacleData> valids = this.currentData.obstacles.FindAll ((BunkerObstacleData ob) => { return ob.priority == p; });
 
-		BunkerObstacleData otd = valids [Random.Range (0, valids.Count)];
-
-		return CreateObstacle (otd, b);
+		return CreateObstacle (valids [Random.Range (0, valids.Count)], b);
 	
 	}
 																																  

@@ -83,8 +83,7 @@ public class StartLevelManager : BaseWindow
 			}
 		} else if(LevelManager.instance.GetLevelData().levelType == LevelType.RESCUE)
 		{
-			SurvivorBehaviour sb = SurvivorManager.instance.current_survivor;
-			survivor_items.Add(CreateQuestSurvivorUIItem(sb));
+			survivor_items.Add(CreateQuestSurvivorUIItem(SurvivorManager.instance.current_survivor));
 		} else
 		{
 			CreateStartGoldUIItem(WorldGenerator.instance.totalGoldPickUpsAmount);
