@@ -83,8 +83,7 @@ public class StartLevelManager : BaseWindow
 			}
 		} else if(LevelManager.instance.GetLevelData().levelType == LevelType.RESCUE)
 		{
-			SurvivorBehaviour sb = SurvivorManager.instance.current_survivor;
-			survivor_items.Add(CreateQuestSurvivorUIItem(sb));
+			survivor_items.Add(CreateQuestSurvivorUIItem(SurvivorManager.instance.current_survivor));
 		} else
 		{
 			CreateStartGoldUIItem(WorldGenerator.instance.totalGoldPickUpsAmount);
@@ -290,10 +289,10 @@ public class StartLevelManager : BaseWindow
 		}
 	}
 
-	public void ShowHelicopterAnimation(bool type)
+	public void ShowHelicopterAnimation(bool arrive)
 	{
 		helicopterParent.gameObject.SetActive(true);
-		if (type)
+		if (arrive)
 		{
 			StartCoroutine("HideClouds");
 			if(GameManager.instance.worldType == WorldType.BASE)
