@@ -301,7 +301,7 @@ public class CrossyController : CharacterBehaviour
         var g = Instantiate(UIController.instance.brokenWeaponTxtPrefab, UIController.instance.mainPanel);
         var pos = mTrans.position +  new Vector3(0,4,0);
         var targetView = Camera.main.WorldToScreenPoint(pos);
-        g.GetComponent<Text>().text =("¡ARMA ROTA!").ToString();
+        g.GetComponent<Text>().text ="¡ARMA ROTA!";
         g.GetComponent<Text>().color = Color.white;
         
         var outline = g.AddComponent<NicerOutline>();
@@ -996,7 +996,7 @@ public class CrossyController : CharacterBehaviour
 
         mState = CharacterState.Attacking;
 
-        transform.DOLookAt(((ZombieBehaviour) ((ZombieBehaviour) targetSelected.target)).transform.position, 0.2f,
+        transform.DOLookAt(((ZombieBehaviour) targetSelected.target).transform.position, 0.2f,
             AxisConstraint.Y);
         life.attackSlider.gameObject.SetActive(true);
         life.attackSlider.value = 0;
