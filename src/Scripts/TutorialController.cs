@@ -404,7 +404,7 @@ public class TutorialController : MonoBehaviour {
                 StartCoroutine(HighlightItem(weaponItem, weapon_item));
                 break;
             case 4:
-                UIController.instance.ui_widgets[1].Show(true);
+                UIController.instance.ui_widgets[(int)UIWidgets.LIFE_INFO].Show(true);
                 CrossyController.instance.life.slider.gameObject.SetActive(true);
                 CrossyController.instance.OnStartAutomaticAttack();
                 break;

@@ -299,7 +299,7 @@ public class FinishLevelManager : MonoBehaviour {
 
             duplicateAmountLabel.text = (goldAmountToWin * 2).ToString();
 
-            UIController.instance.ui_widgets[2].Show(true);
+            UIController.instance.ui_widgets[(int)UIWidgets.MONEY].Show(true);
 
             duplicateButton.GetComponent<Button>().interactable = AdsManager.instance.IsAdReady();
 
@@ -456,7 +456,7 @@ public class FinishLevelManager : MonoBehaviour {
         if(!TutorialController.instance.tutorial_enabled)
         {
             menuButton.SetActive(true);
-            UIController.instance.ui_widgets[2].Show(true);
+            UIController.instance.ui_widgets[(int)UIWidgets.MONEY].Show(true);
         }
 
         if (result == LevelResult.WIN)
