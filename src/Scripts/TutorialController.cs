@@ -285,9 +285,8 @@ public class TutorialController : MonoBehaviour {
     }
 
     public IEnumerator WaitForRealSeconds (float seconds) {
-        float waitTime = seconds;
         float timer = 0f;
-        while(timer / waitTime < 1) {
+        while(timer / seconds < 1) {
             timer += Time.unscaledDeltaTime;
             yield return null;
         }
@@ -413,10 +412,8 @@ public class TutorialController : MonoBehaviour {
             case 7:
                 break;
             case 8:
-                Block adnBlock = tutorialADNBlock;
-                GameObject adn_item = floorADNItem;
                 adnItem.transform.GetChild(0).DORotate(new Vector3(0f, 0f, 360f), 3f, RotateMode.LocalAxisAdd).SetLoops(-1).SetEase(Ease.Linear);
-                StartCoroutine(HighlightItem(adnItem, adn_item));
+                StartCoroutine(HighlightItem(adnItem, floorADNItem));
                 break;
             case 11:
                 CameraBehaviour.instance.canMove = false;

@@ -16,7 +16,6 @@ public class BannersManager : MonoBehaviour
 
     public BannerBase GetBanner(Type comp)
     {
-        var banner = banners.Find(b => (b.GetType().Equals(comp)));
-        return banner;
+        return banners.Find(b => (b.GetType().Equals(comp)));
     }
 }

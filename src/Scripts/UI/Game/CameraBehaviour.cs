@@ -119,9 +119,7 @@ public class CameraBehaviour : MonoBehaviour
 
         screenCenter.y = height;
 
-        var td = transform.DOMove(screenCenter, t).SetDelay(delay);
-
-        return td;
+        return transform.DOMove(screenCenter, t).SetDelay(delay);
 
     }
 

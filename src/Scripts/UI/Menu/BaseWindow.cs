@@ -34,8 +34,7 @@ public class BaseWindow : MonoBehaviour
         
         sectionNameLabel.gameObject.SetActive(true);
 
-        var t = CameraBehaviour.instance.MoveToWindow(this);
-        t.OnComplete(OnShowWindowFinished);
+        CameraBehaviour.instance.MoveToWindow(this).OnComplete(OnShowWindowFinished);
         
         if (windowType == UIState.MARKET && TutorialController.instance.tutorialPlayerData.tutorial_herreria_enabled)
         {
