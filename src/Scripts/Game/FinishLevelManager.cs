@@ -93,9 +93,6 @@ public class FinishLevelManager : MonoBehaviour {
     {
         result = r;
 
-        Color a = Color.black;
-        a.a = 0f;
-
         generalWindow.SetActive(true);
 
         if (r == LevelResult.LOST || r == LevelResult.OUT_OF_TIME)

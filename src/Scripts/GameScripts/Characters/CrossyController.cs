@@ -584,8 +584,6 @@ public class CrossyController : CharacterBehaviour
 
         List<Block> reachableBlocks = new List<Block>();
 
-        int r = currentBlock.rowIndex;
-        int c = currentBlock.columnIndex;
         int dist = (int) selectedWeapon.attackDistance;
         
         reachableBlocks.AddRange(GridUtilities.AvailableBlocksInDirection(Direction.Up, dist, zombie.currentBlock,false));
@@ -636,8 +634,6 @@ public class CrossyController : CharacterBehaviour
 
         List<Block> reachableBlocks = new List<Block>();
 
-        int r = currentBlock.rowIndex;
-        int c = currentBlock.columnIndex;
         int dist = 1;
         
         reachableBlocks.AddRange(GridUtilities.AvailableBlocksInDirection(Direction.Up, dist, targetBlock,false));
@@ -1283,7 +1279,6 @@ public class CrossyController : CharacterBehaviour
     public override void OnTargetBlockFound(TargetDataBase targetData,Block b,bool sameBlock)
     {
         base.OnTargetBlockFound(targetData,b,sameBlock);
-        var lastTarget = currentTarget;
         var existsPath = walkBehaviour.OnGoToBlock(b);
 
         if (existsPath)

@@ -109,7 +109,6 @@ public class CameraBehaviour : MonoBehaviour
     public Tweener CenterCameraOnPlayer(float t, float delay)
     {
         var screenCenter = target.transform.position + offset;
-        var c = transform.position;
         
         if (clampPosition)
         {
@@ -126,7 +125,6 @@ public class CameraBehaviour : MonoBehaviour
     public void SetFinalPosition()
     {
         var screenCenter = WorldGenerator.instance.startPointBlock.walkPosition + offset;
-        var c = transform.position;
         
         var pos = screenCenter;
         
