@@ -375,8 +375,8 @@ public class TutorialController : MonoBehaviour {
                 StartCoroutine("HighlightUIItem", UIController.instance.zombies_huds[0].hud);
                 break;
             case -2:
-                RectTransform panelBehaviour = SettingsManager.instance.ShowTutorialOptions();
-                StartCoroutine("HighlightUIItem", panelBehaviour.gameObject);
+                RectTransform optionsPanel = SettingsManager.instance.ShowTutorialOptions();
+                StartCoroutine("HighlightUIItem", optionsPanel.gameObject);
                 break;
             case -1:
                 UIController.instance.ui_widgets[5].Show(true);

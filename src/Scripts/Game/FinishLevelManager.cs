@@ -320,9 +320,9 @@ public class FinishLevelManager : MonoBehaviour {
 
                 rescuedTypeLabel.text = LocalizationManager.GetTranslation("nuevo_rescate").Replace("*", LocalizationManager.GetTranslation("herrero"));
 
-                int rescuedBlacksmithAmount = GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel] - GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel - 1];
+                int blacksmithSecondsGained = GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel] - GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel - 1];
 
-                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_herreria").Replace("*", (rescuedBlacksmithAmount / 60).ToString());
+                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_herreria").Replace("*", (blacksmithSecondsGained / 60).ToString());
                 break;
 
             case QuestType.RESCUE_FARMER:
@@ -331,9 +331,9 @@ public class FinishLevelManager : MonoBehaviour {
 
                 rescuedTypeLabel.text = LocalizationManager.GetTranslation("nuevo_rescate").Replace("*", LocalizationManager.GetTranslation("granjero"));
 
-                float rescuedFarmLevel = GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel] - GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel - 1];
+                float farmFactorGained = GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel] - GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel - 1];
 
-                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_granja").Replace("*", Mathf.RoundToInt(rescuedFarmLevel * 100).ToString() + "%");
+                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_granja").Replace("*", Mathf.RoundToInt(farmFactorGained * 100).ToString() + "%");
                 break;
 
             case QuestType.RESCUE_SCIENTIST:
@@ -342,9 +342,9 @@ public class FinishLevelManager : MonoBehaviour {
 
                 rescuedTypeLabel.text = LocalizationManager.GetTranslation("nuevo_rescate").Replace("*", LocalizationManager.GetTranslation("cientifico"));
 
-                int rescuedScientistLevel = GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel] - GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel - 1];
+                int scientistSecondsGained = GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel] - GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel - 1];
 
-                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_lab").Replace("*", (rescuedScientistLevel / 60).ToString());
+                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_lab").Replace("*", (scientistSecondsGained / 60).ToString());
                 break;
         }
     }

@@ -158,8 +158,8 @@ public class TutorialMessageBehaviour : MonoBehaviour
 					}
 				}
 				else if (!waitForClose && writeMessage.Length >= index+1+14) {
-					string closeTag = writeMessage.Substring(index, 14);
-					if(closeTag.Equals("<color=yellow>"))
+					string openTag = writeMessage.Substring(index, 14);
+					if(openTag.Equals("<color=yellow>"))
 					{
 						waitForClose = true;
 					}

@@ -1198,27 +1198,27 @@ public class CrossyController : CharacterBehaviour
             
         var dirLookEnemie = targetSelected != null ? transform.position - targetSelected.target.transform.position : -player_graphics.transform.forward;
         dirLookEnemie = dirLookEnemie.normalized;
-        Vector3 vLookIndexNeah = new Vector3(0,0,0);
+        Vector3 torqueAxis = new Vector3(0,0,0);
         if (lookDirection == CharacterLookDirection.Left)
         {
-            vLookIndexNeah.x = -1;
+            torqueAxis.x = -1;
         }
 
         if (lookDirection == CharacterLookDirection.Right)
         {
-            vLookIndexNeah.x = 1;
+            torqueAxis.x = 1;
         }
         if (lookDirection == CharacterLookDirection.Up)
         {
-            vLookIndexNeah.x = 1;
+            torqueAxis.x = 1;
         }
         if (lookDirection == CharacterLookDirection.Down)
         {
-            vLookIndexNeah.x = -1;
+            torqueAxis.x = -1;
         }
             
         GetComponent<Rigidbody>().AddForceAtPosition(dirLookEnemie * 5, transform.position + Vector3.up * 0.75f, ForceMode.Impulse);
-        GetComponent<Rigidbody>().AddRelativeTorque(vLookIndexNeah * 30, ForceMode.Impulse);
+        GetComponent<Rigidbody>().AddRelativeTorque(torqueAxis * 30, ForceMode.Impulse);
     }
 
     public void OnTargetBlockPositionUpdated(Block newBlock)

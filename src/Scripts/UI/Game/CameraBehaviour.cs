@@ -173,8 +173,8 @@ public class CameraBehaviour : MonoBehaviour
 
     public Tweener MoveToWindow(BaseWindow window)
     {
-        var t = MenuManager.instance.menu_windows.Find(mw => (mw.mWindow == window));
-        return transform.DOMove(t.camPosition, .3f);
+        var menuWindow = MenuManager.instance.menu_windows.Find(mw => (mw.mWindow == window));
+        return transform.DOMove(menuWindow.camPosition, .3f);
     }
 
     #region INPUT
