@@ -285,9 +285,8 @@ public class TutorialController : MonoBehaviour {
     }
 
     public IEnumerator WaitForRealSeconds (float seconds) {
-        float waitTime = seconds;
         float timer = 0f;
-        while(timer / waitTime < 1) {
+        while(timer / seconds < 1) {
             timer += Time.unscaledDeltaTime;
             yield return null;
         }
@@ -376,8 +375,8 @@ public class TutorialController : MonoBehaviour {
                 StartCoroutine("HighlightUIItem", UIController.instance.zombies_huds[0].hud);
                 break;
             case -2:
-                RectTransform panelBehaviour = SettingsManager.instance.ShowTutorialOptions();
-                StartCoroutine("HighlightUIItem", panelBehaviour.gameObject);
+                RectTransform optionsPanel = SettingsManager.instance.ShowTutorialOptions();
+                StartCoroutine("HighlightUIItem", optionsPanel.gameObject);
                 break;
             case -1:
                 UIController.instance.ui_widgets[5].Show(true);
@@ -404,7 +403,7 @@ public class TutorialController : MonoBehaviour {
                 StartCoroutine(HighlightItem(weaponItem, weapon_item));
                 break;
             case 4:
-                UIController.instance.ui_widgets[1].Show(true);
+                UIController.instance.ui_widgets[(int)UIWidgets.LIFE_INFO].Show(true);
                 CrossyController.instance.life.slider.gameObject.SetActive(true);
                 CrossyController.instance.OnStartAutomaticAttack();
                 break;
@@ -413,10 +412,8 @@ public class TutorialController : MonoBehaviour {
             case 7:
                 break;
             case 8:
-                Block adnBlock = tutorialADNBlock;
-                GameObject adn_item = floorADNItem;
                 adnItem.transform.GetChild(0).DORotate(new Vector3(0f, 0f, 360f), 3f, RotateMode.LocalAxisAdd).SetLoops(-1).SetEase(Ease.Linear);
-                StartCoroutine(HighlightItem(adnItem, adn_item));
+                StartCoroutine(HighlightItem(adnItem, floorADNItem));
                 break;
             case 11:
                 CameraBehaviour.instance.canMove = false;

@@ -93,9 +93,6 @@ public class FinishLevelManager : MonoBehaviour {
     {
         result = r;
 
-        Color a = Color.black;
-        a.a = 0f;
-
         generalWindow.SetActive(true);
 
         if (r == LevelResult.LOST || r == LevelResult.OUT_OF_TIME)
@@ -299,7 +296,7 @@ public class FinishLevelManager : MonoBehaviour {
 
             duplicateAmountLabel.text = (goldAmountToWin * 2).ToString();
 
-            UIController.instance.ui_widgets[2].Show(true);
+            UIController.instance.ui_widgets[(int)UIWidgets.MONEY].Show(true);
 
             duplicateButton.GetComponent<Button>().interactable = AdsManager.instance.IsAdReady();
 
@@ -323,9 +320,9 @@ public class FinishLevelManager : MonoBehaviour {
 
                 rescuedTypeLabel.text = LocalizationManager.GetTranslation("nuevo_rescate").Replace("*", LocalizationManager.GetTranslation("herrero"));
 
-                int rescuedBlacksmithAmount = GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel] - GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel - 1];
+                int blacksmithSecondsGained = GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel] - GameManager.instance.blacksmithTimes[PlayerProperties.instance.playerData.levelData.rescueBlacksmithLevel - 1];
 
-                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_herreria").Replace("*", (rescuedBlacksmithAmount / 60).ToString());
+                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_herreria").Replace("*", (blacksmithSecondsGained / 60).ToString());
                 break;
 
             case QuestType.RESCUE_FARMER:
@@ -334,9 +331,9 @@ public class FinishLevelManager : MonoBehaviour {
 
                 rescuedTypeLabel.text = LocalizationManager.GetTranslation("nuevo_rescate").Replace("*", LocalizationManager.GetTranslation("granjero"));
 
-                float rescuedFarmLevel = GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel] - GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel - 1];
+                float farmFactorGained = GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel] - GiftManager.instance.multiplyFactorByFarmers[PlayerProperties.instance.playerData.levelData.rescueFarmerLevel - 1];
 
-                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_granja").Replace("*", Mathf.RoundToInt(rescuedFarmLevel * 100).ToString() + "%");
+                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_granja").Replace("*", Mathf.RoundToInt(farmFactorGained * 100).ToString() + "%");
                 break;
 
             case QuestType.RESCUE_SCIENTIST:
@@ -345,9 +342,9 @@ public class FinishLevelManager : MonoBehaviour {
 
                 rescuedTypeLabel.text = LocalizationManager.GetTranslation("nuevo_rescate").Replace("*", LocalizationManager.GetTranslation("cientifico"));
 
-                int rescuedScientistLevel = GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel] - GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel - 1];
+                int scientistSecondsGained = GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel] - GameManager.instance.scientistTimes[PlayerProperties.instance.playerData.levelData.rescueScientistLevel - 1];
 
-                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_lab").Replace("*", (rescuedScientistLevel / 60).ToString());
+                rescuedDescription.text = LocalizationManager.GetTranslation("mejora_res_lab").Replace("*", (scientistSecondsGained / 60).ToString());
                 break;
         }
     }
@@ -456,7 +453,7 @@ public class FinishLevelManager : MonoBehaviour {
         if(!TutorialController.instance.tutorial_enabled)
         {
             menuButton.SetActive(true);
-            UIController.instance.ui_widgets[2].Show(true);
+            UIController.instance.ui_widgets[(int)UIWidgets.MONEY].Show(true);
         }
 
         if (result == LevelResult.WIN)

@@ -301,7 +301,7 @@ public class CrossyController : CharacterBehaviour
         var g = Instantiate(UIController.instance.brokenWeaponTxtPrefab, UIController.instance.mainPanel);
         var pos = mTrans.position +  new Vector3(0,4,0);
         var targetView = Camera.main.WorldToScreenPoint(pos);
-        g.GetComponent<Text>().text =("¡ARMA ROTA!").ToString();
+        g.GetComponent<Text>().text ="¡ARMA ROTA!";
         g.GetComponent<Text>().color = Color.white;
         
         var outline = g.AddComponent<NicerOutline>();
@@ -584,8 +584,6 @@ public class CrossyController : CharacterBehaviour
 
         List<Block> reachableBlocks = new List<Block>();
 
-        int r = currentBlock.rowIndex;
-        int c = currentBlock.columnIndex;
         int dist = (int) selectedWeapon.attackDistance;
         
         reachableBlocks.AddRange(GridUtilities.AvailableBlocksInDirection(Direction.Up, dist, zombie.currentBlock,false));
@@ -636,8 +634,6 @@ public class CrossyController : CharacterBehaviour
 
         List<Block> reachableBlocks = new List<Block>();
 
-        int r = currentBlock.rowIndex;
-        int c = currentBlock.columnIndex;
         int dist = 1;
         
         reachableBlocks.AddRange(GridUtilities.AvailableBlocksInDirection(Direction.Up, dist, targetBlock,false));
@@ -996,7 +992,7 @@ public class CrossyController : CharacterBehaviour
 
         mState = CharacterState.Attacking;
 
-        transform.DOLookAt(((ZombieBehaviour) ((ZombieBehaviour) targetSelected.target)).transform.position, 0.2f,
+        transform.DOLookAt(((ZombieBehaviour) targetSelected.target).transform.position, 0.2f,
             AxisConstraint.Y);
         life.attackSlider.gameObject.SetActive(true);
         life.attackSlider.value = 0;
@@ -1202,27 +1198,27 @@ public class CrossyController : CharacterBehaviour
             
         var dirLookEnemie = targetSelected != null ? transform.position - targetSelected.target.transform.position : -player_graphics.transform.forward;
         dirLookEnemie = dirLookEnemie.normalized;
-        Vector3 vLookIndexNeah = new Vector3(0,0,0);
+        Vector3 torqueAxis = new Vector3(0,0,0);
         if (lookDirection == CharacterLookDirection.Left)
         {
-            vLookIndexNeah.x = -1;
+            torqueAxis.x = -1;
         }
 
         if (lookDirection == CharacterLookDirection.Right)
         {
-            vLookIndexNeah.x = 1;
+            torqueAxis.x = 1;
         }
         if (lookDirection == CharacterLookDirection.Up)
         {
-            vLookIndexNeah.x = 1;
+            torqueAxis.x = 1;
         }
         if (lookDirection == CharacterLookDirection.Down)
         {
-            vLookIndexNeah.x = -1;
+            torqueAxis.x = -1;
         }
             
         GetComponent<Rigidbody>().AddForceAtPosition(dirLookEnemie * 5, transform.position + Vector3.up * 0.75f, ForceMode.Impulse);
-        GetComponent<Rigidbody>().AddRelativeTorque(vLookIndexNeah * 30, ForceMode.Impulse);
+        GetComponent<Rigidbody>().AddRelativeTorque(torqueAxis * 30, ForceMode.Impulse);
     }
 
     public void OnTargetBlockPositionUpdated(Block newBlock)
@@ -1283,7 +1279,6 @@ public class CrossyController : CharacterBehaviour
     public override void OnTargetBlockFound(TargetDataBase targetData,Block b,bool sameBlock)
     {
         base.OnTargetBlockFound(targetData,b,sameBlock);
-        var lastTarget = currentTarget;
         var existsPath = walkBehaviour.OnGoToBlock(b);
 
         if (existsPath)

@@ -109,7 +109,6 @@ public class CameraBehaviour : MonoBehaviour
     public Tweener CenterCameraOnPlayer(float t, float delay)
     {
         var screenCenter = target.transform.position + offset;
-        var c = transform.position;
         
         if (clampPosition)
         {
@@ -119,16 +118,13 @@ public class CameraBehaviour : MonoBehaviour
 
         screenCenter.y = height;
 
-        var td = transform.DOMove(screenCenter, t).SetDelay(delay);
-
-        return td;
+        return transform.DOMove(screenCenter, t).SetDelay(delay);
 
     }
 
     public void SetFinalPosition()
     {
         var screenCenter = WorldGenerator.instance.startPointBlock.walkPosition + offset;
-        var c = transform.position;
         
         var pos = screenCenter;
         
@@ -177,8 +173,8 @@ public class CameraBehaviour : MonoBehaviour
 
     public Tweener MoveToWindow(BaseWindow window)
     {
-        var t = MenuManager.instance.menu_windows.Find(mw => (mw.mWindow == window));
-        return transform.DOMove(t.camPosition, .3f);
+        var menuWindow = MenuManager.instance.menu_windows.Find(mw => (mw.mWindow == window));
+        return transform.DOMove(menuWindow.camPosition, .3f);
     }
 
     #region INPUT
