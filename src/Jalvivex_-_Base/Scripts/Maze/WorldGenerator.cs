@@ -1159,20 +1159,20 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                     if (b.InsideZone(x,z,false))
                     {
                         //inner floor
-                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z),Quaternion.identity);
+                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z),Quaternion.identity);
                         r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[0].roof;
                         b.roofs.Add(r0.gameObject);
                     }else if(b.minX == x && b.minZ != z && b.maxZ != z)
                     {
                         //border floor
-                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z), Quaternion.identity);
+                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z), Quaternion.identity);
                         if (bType == BunkerType.Heliport)
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                         }
                         else
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                         }
 
                         if (bType == BunkerType.Heliport)
@@ -1188,14 +1188,14 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                     }
                     else if (b.maxX == x && b.minZ != z && b.maxZ != z)
                     {
-                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z), Quaternion.identity);
+                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z), Quaternion.identity);
                         if (bType == BunkerType.Heliport)
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                         }
                         else
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                         }
                         r0.transform.eulerAngles = new Vector3(0f, 90, 0);
                         if (bType == BunkerType.Heliport)
@@ -1211,14 +1211,14 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                     }
                     else if (b.minZ == z && b.minX != x && b.maxX != x)
                     {
-                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z),Quaternion.identity);
+                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z),Quaternion.identity);
                         if (bType == BunkerType.Heliport)
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                         }
                         else
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height ,(float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height ,z);
                         }
                         r0.transform.eulerAngles = new Vector3(0f, 180, 0);
                         r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[1].roof;
@@ -1226,14 +1226,14 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                     }
                     else if (b.maxZ == z && b.minX != x && b.maxX != x)
                     {
-                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z), Quaternion.identity);
+                        var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z), Quaternion.identity);
                         if (bType == BunkerType.Heliport)
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                         }
                         else
                         {
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z-.25f);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z-.25f);
                         }
                         r0.transform.eulerAngles = new Vector3(0f, 0f, 0);
                         r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[1].roof;
@@ -1243,17 +1243,17 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                         if (b.maxX == x && b.maxZ == z)
                         {
                             //top right
-                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z), Quaternion.identity);
+                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z), Quaternion.identity);
                             r0.transform.eulerAngles = new Vector3(0, 90, 0);
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                             r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[2].roof;
                             b.roofs.Add(r0.gameObject);
                         }
                         if (b.minX == x && b.maxZ == z)
                         {
                             //top left
-                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z),Quaternion.identity);
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z),Quaternion.identity);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                             r0.transform.eulerAngles = new Vector3(0f, 0f, 0);
                             r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[2].roof;
                             b.roofs.Add(r0.gameObject);
@@ -1262,8 +1262,8 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                         if (b.maxX == x && b.minZ == z)
                         {
                             //bottom right
-                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z), Quaternion.identity);
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z), Quaternion.identity);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                             r0.transform.eulerAngles = new Vector3(0f, -180, 0);
                             r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[2].roof;
                             b.roofs.Add(r0.gameObject);
@@ -1271,9 +1271,9 @@ public class WorldGenerator : AStar_2D.AStar<Block>
                         if (b.minX == x && b.minZ == z)
                         {
                             //bottom left
-                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, (float)z),Quaternion.identity);
+                            var r0 = KeplerPool.instance.Spawn(PoolItemType.ROOF,new Vector3(x, 1.5f, z),Quaternion.identity);
                             r0.transform.eulerAngles = new Vector3(0f, -90f ,0f);
-                            r0.transform.position = new Vector3(x, heli_floor_height, (float)z);
+                            r0.transform.position = new Vector3(x, heli_floor_height, z);
                             r0.GetComponent<MeshFilter>().sharedMesh = b.data.roofs[2].roof;
                             b.roofs.Add(r0.gameObject);
                         }
